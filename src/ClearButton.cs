@@ -1,0 +1,11 @@
+/// <summary>
+/// Removes the tiles the player has placed.
+/// </summary>
+public class ClearButton : SimpleButton
+{
+	public override void Pressed()
+	{
+		scene.Level.DestroyMovableTiles(true);
+		scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+	}
+}

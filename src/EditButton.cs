@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Switches between the edit and play views.
+/// </summary>
+public class EditButton : ToggleButton
+{
+	public override void Pressed(int state)
+	{
+		this.scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+		this.scene.ToggleEditView();
+	}
+}

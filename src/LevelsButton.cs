@@ -1,0 +1,11 @@
+/// <summary>
+/// Opens or closes the level list.
+/// </summary>
+public class LevelsButton : ToggleButton
+{
+	public override void Pressed(int state)
+	{
+		scene.ToggleListView();
+		scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+	}
+}

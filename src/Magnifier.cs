@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Magnifier : MonoBehaviour
+{
+    public void Initialize(SceneManager scene)
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,25 @@
+/// <summary>
+/// Toggles between the list and preview views and reloads the level on each switch.
+/// </summary>
+public class PreviewButton : ToggleButton
+{
+	string levelString;
+
+	public override void Pressed(int state)
+	{
+		scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+		scene.SetView(scene.CurrentView == SceneManager.View.Preview ? SceneManager.View.List : SceneManager.View.Preview);
+
+		if (scene.CurrentView == SceneManager.View.Preview)
+		{
+			// The level is saved on entering preview, so leaving preview tweens back to that same
+			// saved string.
+			levelString = Serializer.GetStringFromLevel(scene.Level.gameObject);
+			scene.Level.TweenLevel(levelString, string.Empty, false);
+		}
+		else
+		{
+			scene.Level.TweenLevel(levelString, string.Empty, false);
+		}
+	}
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Starts the process of sharing the level as a tweet.
+/// </summary>
+public class SendTweetButton : SimpleButton
+{
+	public override void Pressed()
+	{
+		scene.StartTweetProcess();
+		scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+	}
+}

@@ -1,0 +1,6 @@
+public class StaticBlockTile : Tile
+{
+	public override float GetHeight() { return 1.0f; }
+
+	public override char GetChar() { return 'g'; }
+}
