@@ -82,8 +82,8 @@ public class DynamicBlockTile : Tile
 		if (TileButton == null)
 		{
 			transform.FindChild("Block").renderer.material = Scene.MaterialStorage.GetTileMaterial(GetChar(), IsMovable
-				? MaterialStorage.MaterialVariant.One
-				: MaterialStorage.MaterialVariant.Zero);
+				? MaterialStorage.MaterialVariant.Unlocked
+				: MaterialStorage.MaterialVariant.Normal);
 
 			foreach (Transform child in transform.FindChild("Block"))
 			{
@@ -100,8 +100,8 @@ public class DynamicBlockTile : Tile
 		else
 		{
 			transform.FindChild("Block").renderer.material = Scene.MaterialStorage.GetTileMaterial(GetChar(), TileButton.Count == 0
-				? MaterialStorage.MaterialVariant.Two
-				: MaterialStorage.MaterialVariant.Zero);
+				? MaterialStorage.MaterialVariant.ZeroCount
+				: MaterialStorage.MaterialVariant.Normal);
 
 			foreach (Transform child in transform.FindChild("Block"))
 			{

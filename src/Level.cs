@@ -370,7 +370,7 @@ public class Level : MonoBehaviour {
 				}
 				catch {}
 				
-				if(scene.ListBox.CurrentLevelTab == ListBox.LevelType.Story)
+				if(scene.ListBox.CurrentLevelTab == ListTab.TabType.BuiltIn)
 				{
 					scene.ListBox.TickCurrentLevel();
 					
@@ -610,7 +610,7 @@ public class Level : MonoBehaviour {
 	void TutorialCheck()
 	{
 		if(scene.ListBox.CurrentLevelIndex == 0
-			&& scene.ListBox.CurrentLevelTab == ListBox.LevelType.Story
+			&& scene.ListBox.CurrentLevelTab == ListTab.TabType.BuiltIn
 			&& (scene.CurrentView == SceneManager.View.Play
 				|| scene.CurrentView == SceneManager.View.TwitterList))
 		{

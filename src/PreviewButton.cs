@@ -8,7 +8,7 @@ public class PreviewButton : ToggleButton
 	public override void Pressed(int state)
 	{
 		scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
-		scene.SetView(scene.CurrentView == SceneManager.View.Preview ? SceneManager.View.List : SceneManager.View.Preview);
+		scene.SetView(scene.CurrentView == SceneManager.View.Preview ? SceneManager.View.Edit : SceneManager.View.Preview);
 
 		if (scene.CurrentView == SceneManager.View.Preview)
 		{

@@ -38,8 +38,8 @@ public class RedButtonTile : Tile
 		if (Scene.Level.CurrentLevelString.ToLower().Contains("j"))
 		{
 			Scene.AudioWafer.Play(DynamicBlockTile.Ascending ?
-				AudioWafer.SoundType.ElevatorUp :
-				AudioWafer.SoundType.ElevatorDown);
+				AudioWafer.SoundType.BlockFullRise :
+				AudioWafer.SoundType.BlockFall);
 		}
 
 		if (Scene.Level.CurrentLevelString.ToLower().Contains("n"))
@@ -47,8 +47,8 @@ public class RedButtonTile : Tile
 			// State 0 means the blocks are going back down to the lowest height; any other state
 			// means they are rising.
 			Scene.AudioWafer.Play(DynamicReverseBlockTile.State == 0 ?
-				AudioWafer.SoundType.ElevatorDown :
-				AudioWafer.SoundType.ElevatorReverseUp);
+				AudioWafer.SoundType.BlockFall :
+				AudioWafer.SoundType.BlockHalfRise);
 		}
 	}
 
@@ -79,8 +79,8 @@ public class RedButtonTile : Tile
 		if (TileButton == null)
 		{
 			transform.FindChild("Block").renderer.material = Scene.MaterialStorage.GetTileMaterial(GetChar(), IsMovable
-				? MaterialStorage.MaterialVariant.One
-				: MaterialStorage.MaterialVariant.Zero);
+				? MaterialStorage.MaterialVariant.Unlocked
+				: MaterialStorage.MaterialVariant.Normal);
 
 			transform.FindChild("TopOverlay").renderer.material = Scene.MaterialStorage.Materials["RedTop"];
 			transform.FindChild("BaseOverlay").renderer.material = Scene.MaterialStorage.Materials["RedBase"];
@@ -88,8 +88,8 @@ public class RedButtonTile : Tile
 		else
 		{
 			transform.FindChild("Block").renderer.material = Scene.MaterialStorage.GetTileMaterial(GetChar(), TileButton.Count == 0
-				? MaterialStorage.MaterialVariant.Two
-				: MaterialStorage.MaterialVariant.Zero);
+				? MaterialStorage.MaterialVariant.ZeroCount
+				: MaterialStorage.MaterialVariant.Normal);
 
 			if (TileButton.Count == 0)
 			{

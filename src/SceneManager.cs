@@ -126,16 +126,16 @@ public class SceneManager : MonoBehaviour {
 		SettingsBox.Initialize(this);
 		ColliderPlane.Initialize(this);
 		Outline.Initialize(this);
-		Buttons["Simulate"].Initialize(this, enable: true);
-		Buttons["Edit"].Initialize(this, enable: true);
-		Buttons["Levels"].Initialize(this, enable: true);
-		Buttons["SendTweet"].Initialize(this, enable: false);
-		Buttons["TweetBoxBack"].Initialize(this, enable: false);
-		Buttons["ToggleLock"].Initialize(this, enable: false);
-		Buttons["Settings"].Initialize(this, enable: true);
-		Buttons["Clear"].Initialize(this, enable: true);
-		Buttons["ClearEditor"].Initialize(this, enable: false);
-		Buttons["Preview"].Initialize(this, enable: false);
+		Buttons["Simulate"].Initialize(this, startVisible: true);
+		Buttons["Edit"].Initialize(this, startVisible: true);
+		Buttons["Levels"].Initialize(this, startVisible: true);
+		Buttons["SendTweet"].Initialize(this, startVisible: false);
+		Buttons["TweetBoxBack"].Initialize(this, startVisible: false);
+		Buttons["ToggleLock"].Initialize(this, startVisible: false);
+		Buttons["Settings"].Initialize(this, startVisible: true);
+		Buttons["Clear"].Initialize(this, startVisible: true);
+		Buttons["ClearEditor"].Initialize(this, startVisible: false);
+		Buttons["Preview"].Initialize(this, startVisible: false);
 
 		// The editor starts from this 100-character string until Edit view is first left and the
 		// edited level is saved over it.
@@ -227,7 +227,7 @@ public class SceneManager : MonoBehaviour {
 
 			if (Config.LoadEmptyLevelInEditMode)
 			{
-				Level.TweenLevel(SavedEditorLevel, string.Empty, editorMode: false);
+				Level.TweenLevel(SavedEditorLevel, string.Empty, winAnim: false);
 			}
 			else
 			{
@@ -447,7 +447,7 @@ public class SceneManager : MonoBehaviour {
 		Buttons["TweetBoxBack"].Hide();
 		SceneAnimator.SetTrigger("HideTweetBox");
 		string levelString = Serializer.GetStringFromLevel(Level.gameObject);
-		Level.TweenLevel(levelString, string.Empty, editorMode: false);
+		Level.TweenLevel(levelString, string.Empty, winAnim: false);
 		// Gives the tweet box time to animate away and the level time to tween back before the
 		// screenshot is taken.
 		yield return new WaitForSeconds(1.5f);
@@ -479,7 +479,7 @@ public class SceneManager : MonoBehaviour {
 		TwitterWafer.TweetLevel(bytes);
 		
 		SetView(View.Edit);
-		Level.TweenLevel(levelString, string.Empty, editorMode: false);
+		Level.TweenLevel(levelString, string.Empty, winAnim: false);
 		Buttons["Simulate"].Show();
 		Buttons["Edit"].Show();
 	}

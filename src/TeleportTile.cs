@@ -149,8 +149,8 @@ public class TeleportTile : Tile
 		if (TileButton == null)
 		{
 			transform.FindChild("Block").renderer.material = Scene.MaterialStorage.GetTileMaterial(GetChar(), IsMovable
-				? MaterialStorage.MaterialVariant.One
-				: MaterialStorage.MaterialVariant.Zero);
+				? MaterialStorage.MaterialVariant.Unlocked
+				: MaterialStorage.MaterialVariant.Normal);
 
 			transform.FindChild("TopOverlay").renderer.material = Scene.MaterialStorage.Materials["TeleportTop"];
 			transform.FindChild("BaseOverlay").renderer.material = Scene.MaterialStorage.Materials["TeleportBase"];
@@ -158,8 +158,8 @@ public class TeleportTile : Tile
 		else
 		{
 			transform.FindChild("Block").renderer.material = Scene.MaterialStorage.GetTileMaterial(GetChar(), TileButton.Count == 0
-				? MaterialStorage.MaterialVariant.Two
-				: MaterialStorage.MaterialVariant.Zero);
+				? MaterialStorage.MaterialVariant.ZeroCount
+				: MaterialStorage.MaterialVariant.Normal);
 
 			if (TileButton.Count == 0)
 			{

@@ -75,7 +75,7 @@ public abstract class Tile : MonoBehaviour {
         }
 
         if (TileButton == null) {
-            if (Scene.CurrentView == SceneManager.View.Level && !IsMovable) {
+            if (Scene.CurrentView == SceneManager.View.Play && !IsMovable) {
                 return;
             }
 
@@ -124,7 +124,7 @@ public abstract class Tile : MonoBehaviour {
 
         // Clicking the start tile in Level view works as a press on the Simulate button and does
         // nothing else.
-        if (Scene.CurrentView == SceneManager.View.Level && gameObject.GetComponent<StartTile>() != null) {
+        if (Scene.CurrentView == SceneManager.View.Play && gameObject.GetComponent<StartTile>() != null) {
             Scene.Buttons["Simulate"].GetComponent<Animator>().SetTrigger("Pressed");
             return;
         }
@@ -146,7 +146,7 @@ public abstract class Tile : MonoBehaviour {
         Scene.AudioWafer.ResetTick();
 
         if (TileButton == null) {
-            if (Scene.CurrentView == SceneManager.View.Level && !IsMovable) {
+            if (Scene.CurrentView == SceneManager.View.Play && !IsMovable) {
                 return;
             }
 
@@ -164,7 +164,7 @@ public abstract class Tile : MonoBehaviour {
                 // Dropped on a fixed tile: a tile that came from the grid goes back to where it
                 // started, while one pulled from the panel (start point off-grid) is returned to
                 // its button and scales away.
-                if (!tile.IsMovable && Scene.CurrentView == SceneManager.View.Level) {
+                if (!tile.IsMovable && Scene.CurrentView == SceneManager.View.Play) {
                     if (InGridBounds(originalPosition)) {
                         iTween.MoveTo(gameObject, iTween.Hash(
                             "x", originalPosition.x, "y", 0f, "z", originalPosition.z,
@@ -286,11 +286,11 @@ public abstract class Tile : MonoBehaviour {
             // stock left is drawn Bland.
             if (TileButton == null) {
                 child.renderer.material = Scene.MaterialStorage.GetTileMaterial(GetChar(),
-                                                                                IsMovable ? MaterialStorage.MaterialVariant.Locked : MaterialStorage.MaterialVariant.Normal);
+                                                                                IsMovable ? MaterialStorage.MaterialVariant.Unlocked : MaterialStorage.MaterialVariant.Normal);
             }
             else {
                 if (TileButton.Count == 0) {
-                    child.renderer.material = Scene.MaterialStorage.GetTileMaterial(GetChar(), MaterialStorage.MaterialVariant.Bland);
+                    child.renderer.material = Scene.MaterialStorage.GetTileMaterial(GetChar(), MaterialStorage.MaterialVariant.ZeroCount);
                 }
                 else {
                     child.renderer.material = Scene.MaterialStorage.GetTileMaterial(GetChar(), MaterialStorage.MaterialVariant.Normal);

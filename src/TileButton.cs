@@ -21,7 +21,7 @@ public class TileButton : MonoBehaviour {
             // at 100.
             count = Mathf.Clamp(count, 0, 100);
 
-            if (scene.CurrentView == SceneManager.View.Level || scene.CurrentView == SceneManager.View.TwitterList) {
+            if (scene.CurrentView == SceneManager.View.Play || scene.CurrentView == SceneManager.View.TwitterList) {
                 string text = Count.ToString();
                 // Pads to two digits, so 7 is shown as "07"; 100 is shown as "100".
                 if (text.Length == 1) {
@@ -69,7 +69,7 @@ public class TileButton : MonoBehaviour {
     }
 
     public void TileSeparated(Tile separatedTile) {
-        if (scene.CurrentView == SceneManager.View.Level) {
+        if (scene.CurrentView == SceneManager.View.Play) {
             // Stock is spent only in Level view; Edit view keeps the count.
             Count--;
         }

@@ -25,6 +25,16 @@ public class Tweet
 	public bool Featured;
 }
 
+/// <summary>
+/// A Twitter account as the game shows it: display name, handle and profile image.
+/// </summary>
+public class TwitterUser
+{
+	public string Name;
+	public string TwitterHandle;
+	public string ProfileImageUrl;
+}
+
 public class TwitterWafer : MonoBehaviourGUI
 {
     public enum Op

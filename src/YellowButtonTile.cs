@@ -59,8 +59,8 @@ public class YellowButtonTile : Tile
 		if (TileButton == null)
 		{
 			transform.FindChild("Block").renderer.material = Scene.MaterialStorage.GetTileMaterial(GetChar(), IsMovable
-				? MaterialStorage.MaterialVariant.One
-				: MaterialStorage.MaterialVariant.Zero);
+				? MaterialStorage.MaterialVariant.Unlocked
+				: MaterialStorage.MaterialVariant.Normal);
 
 			transform.FindChild("TopOverlay").renderer.material = Scene.MaterialStorage.Materials["YellowTop"];
 			transform.FindChild("BaseOverlay").renderer.material = Scene.MaterialStorage.Materials["YellowBase"];
@@ -68,8 +68,8 @@ public class YellowButtonTile : Tile
 		else
 		{
 			transform.FindChild("Block").renderer.material = Scene.MaterialStorage.GetTileMaterial(GetChar(), TileButton.Count == 0
-				? MaterialStorage.MaterialVariant.Two
-				: MaterialStorage.MaterialVariant.Zero);
+				? MaterialStorage.MaterialVariant.ZeroCount
+				: MaterialStorage.MaterialVariant.Normal);
 			
 			if (TileButton.Count == 0)
 			{
