@@ -213,7 +213,7 @@ public class SceneManager : MonoBehaviour {
 			// Leaving Edit view keeps the edited level so that the next visit to the editor
 			// restores it.
 			SavedEditorLevel = Serializer.GetStringFromLevel(Level.gameObject);
-			ListBox.LoadCurrentLevel(forceReset: false);
+			ListBox.LoadCurrentLevel(winAnim: false);
 		}
 		else
 		{
@@ -231,7 +231,7 @@ public class SceneManager : MonoBehaviour {
 			}
 			else
 			{
-				ListBox.LoadCurrentLevel(forceReset: false);
+				ListBox.LoadCurrentLevel(winAnim: false);
 			}
 
 			if (Outline.TutorialMode)

@@ -21,8 +21,8 @@ public static class Serializer
             throw new UnityException("Level name not specified");
         }
 
-        // Builds the line but never writes it anywhere.
         string levelLine = string.Format("{0}#{1}\n", levelName, GetStringFromLevel(levelObject));
+        File.AppendAllText(Application.dataPath + "/Resources/" + path + ".txt", levelLine);
     }
 
     public static void ReadAllLevelsFromFile()

@@ -19,9 +19,8 @@ public static class StringCompressor
 
         for (int i = 1; i < input.Length; i++)
         {
-            // Runs are not split, so a run of 100 or more writes three digits, which Decompress
-            // cannot read.
-            if (clusterChar == input[i])
+            // Runs are split every 99 characters, since Decompress reads at most two digits.
+            if (clusterChar == input[i] && clusterCount < 99)
             {
                 clusterCount++;
                 continue;

@@ -428,6 +428,11 @@ public class TwitterWafer : MonoBehaviourGUI
 			nextOp = Op.None;
 			FetchMentions();
 		}
+		else if(nextOp == Op.FetchFriends)
+		{
+			nextOp = Op.None;
+			FetchFriends();
+		}
 	}
 
 	public void FetchMentions()
@@ -441,9 +446,10 @@ public class TwitterWafer : MonoBehaviourGUI
 		var username = string.Empty;
 
 		// Needs the screen name first. FetchUserName(Op.FetchMentions) fetches it and then calls
-		// this method.
+		// this method again.
 		if(string.IsNullOrEmpty(UserName))
 		{
+			FetchUserName(Op.FetchMentions);
 			return;
 		}
 		
