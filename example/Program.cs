@@ -28,6 +28,9 @@ public static class Program
             }
         }
         Directory.CreateDirectory(saves);
+        // Screenshots (keys P and O) go to the desktop folder; on a system without one it is made in the home folder.
+        if (Environment.GetFolderPath(Environment.SpecialFolder.Desktop).Length == 0)
+            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Desktop"));
         Application.dataPath = Path.GetFullPath(data).TrimEnd('/', '\\');
         Application.persistentDataPath = Path.GetFullPath(saves).TrimEnd('/', '\\');
         Screen.SetResolution(1200, 800, false);
@@ -253,14 +256,20 @@ public static class Program
             int bx = Mathf.RoundToInt(ball.transform.localPosition.x), bz = Mathf.RoundToInt(ball.transform.localPosition.z);
             if (bx >= 0 && bx <= 9 && bz >= 0 && bz <= 9) cells[bx, bz] = 'o';
         }
-        s.AppendLine("board (x 0..9 left to right, z 9..0 top to bottom; upper case movable, . blank, _ empty, o ball):");
-        for (int z = 9; z >= 0; z--)
+        bool any = false;
+        foreach (char c in cells) any |= c != '_';
+        if (!any) s.AppendLine("board: (no tiles)");
+        else
         {
-            s.Append("  z").Append(z).Append(' ');
-            for (int x = 0; x < 10; x++) s.Append(' ').Append(cells[x, z]);
-            s.AppendLine();
+            s.AppendLine("board (x 0..9 left to right, z 9..0 top to bottom; upper case movable, . blank, _ empty, o ball):");
+            for (int z = 9; z >= 0; z--)
+            {
+                s.Append("  z").Append(z).Append(' ');
+                for (int x = 0; x < 10; x++) s.Append(' ').Append(cells[x, z]);
+                s.AppendLine();
+            }
+            s.AppendLine("     x0 1 2 3 4 5 6 7 8 9");
         }
-        s.AppendLine("     x0 1 2 3 4 5 6 7 8 9");
         foreach (Ball ball in balls)
         {
             Vector3 p = ball.transform.localPosition;

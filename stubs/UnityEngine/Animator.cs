@@ -42,7 +42,12 @@ namespace UnityEngine
             events.Add(new AnimEvent { key = triggerOrState, method = method, argument = argument, delay = delay });
         }
 
-        public void SetTrigger(string name) { Schedule(name, false); }
+        public void SetTrigger(string name)
+        {
+            // A trigger is a flag: set again before its transition is taken, it still makes one transition.
+            if (pending.Exists(p => p.animator == this && !p.fromState && p.ev.key == name)) return;
+            Schedule(name, false);
+        }
         public void ResetTrigger(string name)
         {
             pending.RemoveAll(p => p.animator == this && !p.fromState && p.ev.key == name);
@@ -50,7 +55,9 @@ namespace UnityEngine
         public void Play(string stateName) { Play(stateName, -1); }
         public void Play(string stateName, int layer)
         {
-            pending.RemoveAll(p => p.animator == this && p.fromState);
+            // The controller jumps to the state: what the state before it or its pending triggers would still
+            // have called does not come.
+            pending.RemoveAll(p => p.animator == this);
             currentState = stateName;
             Schedule(stateName, true);
         }

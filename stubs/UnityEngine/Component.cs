@@ -14,7 +14,6 @@ namespace UnityEngine
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public Renderer renderer { get { return owner.GetComponent<Renderer>(); } }
         public Collider collider { get { return owner.GetComponent<Collider>(); } }
-        public Camera camera { get { return owner.GetComponent<Camera>(); } }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
