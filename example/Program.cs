@@ -27,19 +27,7 @@ public static class Program
                 return 2;
             }
         }
-        Directory.CreateDirectory(saves);
-        // Screenshots (keys P and O) go to the desktop folder; on a system without one it is made in the home folder.
-        if (Environment.GetFolderPath(Environment.SpecialFolder.Desktop).Length == 0)
-            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Desktop"));
-        Application.dataPath = Path.GetFullPath(data).TrimEnd('/', '\\');
-        Application.persistentDataPath = Path.GetFullPath(saves).TrimEnd('/', '\\');
-        Screen.SetResolution(1200, 800, false);
-
-        GameScene.Build();
-        Engine.LoadScene();
-        // The scene animator's first state: the intro.
-        GameObject.Find("Container").GetComponent<Animator>().Play("Intro");
-        Engine.Run(AfterCommand);
+        Start(data, saves);
 
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
@@ -60,7 +48,29 @@ public static class Program
         return 0;
     }
 
-    static void Command(string line)
+    /// <summary>
+    /// Points the engine stand-in at the data and saves folders, builds and loads the scene and plays the intro.
+    /// </summary>
+    public static void Start(string data, string saves)
+    {
+        Engine.Reset();
+        Prime31.TwitterAndroid.Reset();
+        Directory.CreateDirectory(saves);
+        // Screenshots (keys P and O) go to the desktop folder; on a system without one it is made in the home folder.
+        if (Environment.GetFolderPath(Environment.SpecialFolder.Desktop).Length == 0)
+            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Desktop"));
+        Application.dataPath = Path.GetFullPath(data).TrimEnd('/', '\\');
+        Application.persistentDataPath = Path.GetFullPath(saves).TrimEnd('/', '\\');
+        Screen.SetResolution(1200, 800, false);
+
+        GameScene.Build();
+        Engine.LoadScene();
+        // The scene animator's first state: the intro.
+        GameObject.Find("Container").GetComponent<Animator>().Play("Intro");
+        Engine.Run(AfterCommand);
+    }
+
+    public static void Command(string line)
     {
         string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
         string rest = line.Substring(words[0].Length).Trim();
@@ -215,7 +225,7 @@ public static class Program
 
     // ---- Screen ----
 
-    static string Show()
+    public static string Show()
     {
         SceneManager scene = Scene;
         var s = new StringBuilder();

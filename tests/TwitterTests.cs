@@ -1,0 +1,207 @@
+using System.IO;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Jobs 6-9: sharing a level from the editor, the Twitter and Mentions tabs, connecting in Settings.</summary>
+public class TwitterTests : GameTest
+{
+    const string Grid = "click Container/Canvas/LeftPane/ListBox/Grid/";
+
+    public TwitterTests()
+    {
+        TwitterAndroid.Account = "alice";
+        TwitterAndroid.Friends = "bob";
+        TwitterAndroid.Store = Path.Combine(Saves, "twitter");
+    }
+
+    public override void Dispose()
+    {
+        TwitterAndroid.Account = TwitterAndroid.Friends = TwitterAndroid.Store = null;
+        base.Dispose();
+    }
+
+    void ToggleTwitterInSettings()
+    {
+        Run("click Container/Canvas/SettingsButton", "wait 1", "click Container/Canvas/SettingsBox/TwitterButton", "wait 0.2");
+    }
+
+    /// <summary>In the editor: a start tile above a finish tile, the tile between them unlocked if asked; then plays it.</summary>
+    void WinEditorLevel(bool unlockATile)
+    {
+        Run("click Container/Canvas/LeftPane/EditButton", "wait 1.5", "drag 4 13 5 8", "drag 2 11 5 4");
+        if (unlockATile) Run("tap 5 6", "key Tab");
+        Run("click Container/Canvas/SimulateButton", "wait 3");
+    }
+
+    /// <summary>Signs in, makes a level in the editor and shares it named "my #first@level" with bob tagged.</summary>
+    string ShareLevel()
+    {
+        Start();
+        ToggleTwitterInSettings();
+        Run("click Container/Canvas/SettingsButton", "wait 1");
+        WinEditorLevel(true);
+        Assert.Equal(SceneManager.View.TweetBox, Scene.CurrentView);
+        Run("type Container/Canvas/TweetBox/LevelName/InputField my #first@level",
+            "click Container/Canvas/TweetBox/Tags/Grid/0", "click Container/Canvas/TweetBox/SendTweetButton", "wait 2");
+        return Board();
+    }
+
+    void OpenTab(int tab)
+    {
+        Run("click Container/Canvas/LeftPane/LevelsButton", "wait 1", "click Container/Canvas/LeftPane/ListTabs/Tab" + tab, "wait 1");
+    }
+
+    [Fact]
+    public void SharedLevelIsPostedWithTheBoardHiddenInItsImage()
+    {
+        string board = ShareLevel();
+
+        Assert.Contains('A', board);
+        Assert.Equal(SceneManager.View.Edit, Scene.CurrentView);
+        Assert.Equal("Level tweeted successfully", Scene.Popup.Text);
+        Texture2D image = new WWW("file://" + Path.Combine(Saves, "tweet.png")).texture;
+        Assert.Equal(800, image.width);
+        Assert.Equal(board, Steganography.Decode(image));
+    }
+
+    [Fact]
+    public void TwitterTabListsTheSharedLevelAndLoadsItsBoard()
+    {
+        string board = ShareLevel();
+        Run("click Container/Canvas/LeftPane/EditButton", "wait 1.5");
+        OpenTab(1);
+
+        Tweet tweet = Assert.Single(Scene.TwitterWafer.Tweets);
+        Assert.Equal("my  first level #socioball @bob socioball.example/get", tweet.Text);
+        Assert.Equal("alice", tweet.User.TwitterHandle);
+        Run(Grid + "0", "wait 3");
+        Assert.Equal(board, Board());
+        Assert.Equal("my  first level", Scene.LevelName.Text);
+    }
+
+    [Fact]
+    public void TaggedFriendFindsTheLevelInMentions()
+    {
+        string board = ShareLevel();
+        TwitterAndroid.Account = "bob";
+        Start();
+        OpenTab(2);                               // signs in
+        Run("click Container/Canvas/LeftPane/ListTabs/Tab2", "wait 1");
+
+        Tweet mention = Assert.Single(Scene.TwitterWafer.Mentions);
+        Assert.Equal("alice", mention.User.TwitterHandle);
+        Run(Grid + "0", "wait 3");
+        Assert.Equal(board, Board());
+    }
+
+    [Fact]
+    public void EmptyNameIsRefused()
+    {
+        Start();
+        ToggleTwitterInSettings();
+        Run("click Container/Canvas/SettingsButton", "wait 1");
+        WinEditorLevel(true);
+        Run("click Container/Canvas/TweetBox/SendTweetButton", "wait 2");
+
+        Assert.Equal(SceneManager.View.TweetBox, Scene.CurrentView);
+        Assert.Equal("Please enter a level name", Scene.Popup.Text);
+        Assert.False(File.Exists(Path.Combine(Saves, "tweet.png")));
+    }
+
+    [Fact]
+    public void EditorWinWhileSignedOutStartsSignIn()
+    {
+        Start();
+        WinEditorLevel(true);
+
+        Assert.True(Scene.TwitterWafer.IsLoggedIn);
+        Assert.Equal(SceneManager.View.Edit, Scene.CurrentView);
+        Assert.Equal("Twitter connected successfully", Scene.Popup.Text);
+    }
+
+    [Fact]
+    public void EditorWinWithNoUnlockedTileSaysSo()
+    {
+        Start();
+        ToggleTwitterInSettings();
+        Run("click Container/Canvas/SettingsButton", "wait 1");
+        WinEditorLevel(false);
+
+        Assert.Equal(SceneManager.View.Edit, Scene.CurrentView);
+        Assert.Equal("Unlock at least one tile and then play to share your level", Scene.Popup.Text);
+    }
+
+    [Fact]
+    public void SettingsConnectsAndDisconnects()
+    {
+        Start();
+        ToggleTwitterInSettings();
+        Assert.True(Scene.TwitterWafer.IsLoggedIn);
+        Assert.Equal("Twitter connected successfully", Scene.Popup.Text);
+        Assert.Equal("Disconnect Twitter", Scene.SettingsBox.gameObject.ComponentAt<UnityEngine.UI.Text>("TwitterButton/Text").text);
+
+        Run("click Container/Canvas/SettingsBox/TwitterButton", "wait 0.2");
+        Assert.False(Scene.TwitterWafer.IsLoggedIn);
+        Assert.Equal("Twitter disconnected successfully", Scene.Popup.Text);
+        Assert.Equal("Connect Twitter", Scene.SettingsBox.gameObject.ComponentAt<UnityEngine.UI.Text>("TwitterButton/Text").text);
+    }
+
+    [Fact]
+    public void SignInWithNoAccountFails()
+    {
+        TwitterAndroid.Account = "";
+        Start();
+        ToggleTwitterInSettings();
+
+        Assert.False(Scene.TwitterWafer.IsLoggedIn);
+        Assert.Equal("Twitter login failed", Scene.Popup.Text);
+    }
+
+    [Fact]
+    public void LevelNameKeepsTheTweetWithin140Characters()
+    {
+        Start();
+        TwitterWafer twitter = Scene.TwitterWafer;
+
+        Assert.True(twitter.SetLevelName("a#b@c"));
+        Assert.Equal("a b c #socioball  socioball.example/get", twitter.AssembleTweet());
+
+        // 38 characters besides the name: a name of 102 fits, 103 does not and the old name stays.
+        Assert.True(twitter.SetLevelName(new string('n', 102)));
+        Assert.False(twitter.SetLevelName(new string('n', 103)));
+        Assert.Equal(140, twitter.AssembleTweet().Length);
+
+        Assert.False(twitter.SelectFriend("@bob"));
+        Assert.True(twitter.SetLevelName("short"));
+        Assert.True(twitter.SelectFriend("@bob"));
+        Assert.Equal("short #socioball @bob socioball.example/get", twitter.AssembleTweet());
+        Assert.Equal(20, Scene.TweetBox.GetLevelNameCharLimit());
+    }
+
+    [Fact]
+    public void FailedImageDownloadLoadsTheErrorLevel()
+    {
+        Start();
+        OpenTab(0);
+        Scene.TwitterWafer.Tweets.Add(new Tweet { Text = "gone #socioball", LevelName = "gone",
+            ImageUrl = "file://" + Path.Combine(Saves, "missing.png") });
+        Scene.ListBox.SetItems(ListTab.TabType.Twitter);
+        Run(Grid + "0", "wait 3");
+
+        Assert.Equal(StringCompressor.Decompress(TwitterWafer.ErrorLevel), Board());
+        Assert.Null(Scene.TwitterWafer.Tweets[0].LevelString);
+    }
+
+    [Fact]
+    public void OfficialTimelineMarksASearchedLevelFeatured()
+    {
+        TwitterAndroid.Account = "socioball";
+        ShareLevel();
+        Run("click Container/Canvas/LeftPane/EditButton", "wait 1.5");
+        OpenTab(1);
+
+        Tweet tweet = Assert.Single(Scene.TwitterWafer.Tweets);
+        Assert.True(tweet.Featured);
+    }
+}
