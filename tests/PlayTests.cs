@@ -87,8 +87,8 @@ public class PlayTests : GameTest
         Start();
         Assert.Equal(1, Scene.ListBox.CurrentLevelIndex);
         Run("click Container/Canvas/LeftPane/LevelsButton", "wait 1");
-        Assert.NotNull(GameObject.Find("Container/Canvas/LeftPane/ListBox/Grid/0/Tick").GetComponent<UnityEngine.UI.Image>());
-        Assert.True(GameObject.Find("Container/Canvas/LeftPane/ListBox/Grid/0/Tick").GetComponent<UnityEngine.UI.Image>().enabled);
+        Assert.True(GameObject.Find("Container/Canvas/LeftPane/ListBox/Grid/0/Tick").transform.localScale.x > 0.5f);
+        Assert.False(GameObject.Find("Container/Canvas/LeftPane/ListBox/Grid/1/Tick").transform.localScale.x > 0.5f);
     }
 
     [Fact]
