@@ -27,6 +27,9 @@ public static class Program
                 return 2;
             }
         }
+        // Screenshots (keys P and O) go to the desktop folder; on a system without one it is made in the home folder.
+        if (Environment.GetFolderPath(Environment.SpecialFolder.Desktop).Length == 0)
+            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Desktop"));
         Start(data, saves);
 
         string line;
@@ -56,9 +59,6 @@ public static class Program
         Engine.Reset();
         Prime31.TwitterAndroid.Reset();
         Directory.CreateDirectory(saves);
-        // Screenshots (keys P and O) go to the desktop folder; on a system without one it is made in the home folder.
-        if (Environment.GetFolderPath(Environment.SpecialFolder.Desktop).Length == 0)
-            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Desktop"));
         Application.dataPath = Path.GetFullPath(data).TrimEnd('/', '\\');
         Application.persistentDataPath = Path.GetFullPath(saves).TrimEnd('/', '\\');
         Screen.SetResolution(1200, 800, false);

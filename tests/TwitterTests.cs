@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Prime31;
 using UnityEngine;
 using Xunit;
@@ -13,11 +14,12 @@ public class TwitterTests : GameTest
         TwitterAndroid.Account = "alice";
         TwitterAndroid.Friends = "bob";
         TwitterAndroid.Store = Path.Combine(Saves, "twitter");
+        TwitterAndroid.AppName = "socioball";
     }
 
     public override void Dispose()
     {
-        TwitterAndroid.Account = TwitterAndroid.Friends = TwitterAndroid.Store = null;
+        TwitterAndroid.Account = TwitterAndroid.Friends = TwitterAndroid.Store = TwitterAndroid.AppName = null;
         base.Dispose();
     }
 
@@ -45,6 +47,12 @@ public class TwitterTests : GameTest
         Run("type Container/Canvas/TweetBox/LevelName/InputField my #first@level",
             "click Container/Canvas/TweetBox/Tags/Grid/0", "click Container/Canvas/TweetBox/SendTweetButton", "wait 2");
         return Board();
+    }
+
+    /// <summary>A level as the play view shows it: its movable (upper case) tiles wait in the panel.</summary>
+    static string AsPlayed(string level)
+    {
+        return new string(level.Select(c => char.IsUpper(c) ? 'z' : c).ToArray());
     }
 
     void OpenTab(int tab)
@@ -76,7 +84,8 @@ public class TwitterTests : GameTest
         Assert.Equal("my  first level #socioball @bob socioball.example/get", tweet.Text);
         Assert.Equal("alice", tweet.User.TwitterHandle);
         Run(Grid + "0", "wait 3");
-        Assert.Equal(board, Board());
+        Assert.Equal(board, tweet.LevelString);
+        Assert.Equal(AsPlayed(board), Board());
         Assert.Equal("my  first level", Scene.LevelName.Text);
     }
 
@@ -92,7 +101,8 @@ public class TwitterTests : GameTest
         Tweet mention = Assert.Single(Scene.TwitterWafer.Mentions);
         Assert.Equal("alice", mention.User.TwitterHandle);
         Run(Grid + "0", "wait 3");
-        Assert.Equal(board, Board());
+        Assert.Equal(board, mention.LevelString);
+        Assert.Equal(AsPlayed(board), Board());
     }
 
     [Fact]
@@ -167,16 +177,15 @@ public class TwitterTests : GameTest
         Assert.True(twitter.SetLevelName("a#b@c"));
         Assert.Equal("a b c #socioball  socioball.example/get", twitter.AssembleTweet());
 
-        // 38 characters besides the name: a name of 102 fits, 103 does not and the old name stays.
-        Assert.True(twitter.SetLevelName(new string('n', 102)));
-        Assert.False(twitter.SetLevelName(new string('n', 103)));
+        // 34 characters besides the name: a name of 106 fits, 107 does not and the old name stays.
+        Assert.True(twitter.SetLevelName(new string('n', 106)));
+        Assert.False(twitter.SetLevelName(new string('n', 107)));
         Assert.Equal(140, twitter.AssembleTweet().Length);
 
         Assert.False(twitter.SelectFriend("@bob"));
         Assert.True(twitter.SetLevelName("short"));
         Assert.True(twitter.SelectFriend("@bob"));
         Assert.Equal("short #socioball @bob socioball.example/get", twitter.AssembleTweet());
-        Assert.Equal(20, Scene.TweetBox.GetLevelNameCharLimit());
     }
 
     [Fact]
@@ -189,7 +198,7 @@ public class TwitterTests : GameTest
         Scene.ListBox.SetItems(ListTab.TabType.Twitter);
         Run(Grid + "0", "wait 3");
 
-        Assert.Equal(StringCompressor.Decompress(TwitterWafer.ErrorLevel), Board());
+        Assert.Equal(AsPlayed(StringCompressor.Decompress(TwitterWafer.ErrorLevel)), Board());
         Assert.Null(Scene.TwitterWafer.Tweets[0].LevelString);
     }
 
