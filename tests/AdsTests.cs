@@ -7,14 +7,14 @@ using Xunit;
 public class AdsTests : GameTest
 {
     // Two built-in levels, each solved by dropping the panel's one tile on the gap at 5,5.
-    static readonly string Board = new string('z', 41) + "[aaAaa!" + new string('z', 52);
+    static readonly string TutorialBoard = new string('z', 41) + "[aaAaa!" + new string('z', 52);
     static readonly string[] AdButtons = { "Settings", "Levels", "Edit", "Simulate", "Clear" };
 
     bool? buttonsHiddenDuringAd;
 
     public AdsTests()
     {
-        File.WriteAllText(LevelsFile, "One#" + Board + "\nTwo#" + Board + "\n");
+        File.WriteAllText(LevelsFile, "One#" + TutorialBoard + "\nTwo#" + TutorialBoard + "\n");
         Engine.Output = line =>
         {
             if (line == "Unity Ads: ad shown")
@@ -72,7 +72,7 @@ public class AdsTests : GameTest
     [Fact]
     public void LastBuiltInLevelLogsTheRatingEventAndOpensTheList()
     {
-        SavedRecords("One#" + Board);
+        SavedRecords("One#" + TutorialBoard);
         Start();
         Assert.Equal(1, Scene.ListBox.CurrentLevelIndex);
 

@@ -19,8 +19,11 @@ public class SceneTests : GameTest
             string desktop = Directory.CreateDirectory(Path.Combine(Saves, "Desktop")).FullName;
             Run("key P", "key O");
 
-            Texture2D withUI = new WWW("file://" + desktop + "/Socioball0.png").texture;
-            Texture2D large = new WWW("file://" + desktop + "/Socioball1.png").texture;
+            string[] pictures = Directory.GetFiles(desktop);
+            Array.Sort(pictures);
+            Assert.Equal(new[] { "0.png", "1.png" }, Array.ConvertAll(pictures, p => p.Substring(p.Length - 5)));
+            Texture2D withUI = new WWW("file://" + pictures[0]).texture;
+            Texture2D large = new WWW("file://" + pictures[1]).texture;
             Assert.Equal(new[] { Screen.width, Screen.height }, new[] { withUI.width, withUI.height });
             Assert.Equal(new[] { Screen.width * 4, Screen.height * 4 }, new[] { large.width, large.height });
         }

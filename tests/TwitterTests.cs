@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Prime31;
 using UnityEngine;
 using Xunit;
@@ -8,13 +9,20 @@ using Xunit;
 public class TwitterTests : GameTest
 {
     const string Grid = "click Container/Canvas/LeftPane/ListBox/Grid/";
+    // The game's hashtag, which is also its official account and app name, and the link in each tweet.
+    static readonly string Tag = Constant("HashTag"), Link = Constant("Link");
+
+    static string Constant(string name)
+    {
+        return (string)typeof(TwitterWafer).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+    }
 
     public TwitterTests()
     {
         TwitterAndroid.Account = "alice";
         TwitterAndroid.Friends = "bob";
         TwitterAndroid.Store = Path.Combine(Saves, "twitter");
-        TwitterAndroid.AppName = "socioball";
+        TwitterAndroid.AppName = Tag;
     }
 
     public override void Dispose()
@@ -81,7 +89,7 @@ public class TwitterTests : GameTest
         OpenTab(1);
 
         Tweet tweet = Assert.Single(Scene.TwitterWafer.Tweets);
-        Assert.Equal("my  first level #socioball @bob socioball.example/get", tweet.Text);
+        Assert.Equal("my  first level #" + Tag + " @bob " + Link, tweet.Text);
         Assert.Equal("alice", tweet.User.TwitterHandle);
         Run(Grid + "0", "wait 3");
         Assert.Equal(board, tweet.LevelString);
@@ -175,7 +183,7 @@ public class TwitterTests : GameTest
         TwitterWafer twitter = Scene.TwitterWafer;
 
         Assert.True(twitter.SetLevelName("a#b@c"));
-        Assert.Equal("a b c #socioball  socioball.example/get", twitter.AssembleTweet());
+        Assert.Equal("a b c #" + Tag + "  " + Link, twitter.AssembleTweet());
 
         // 34 characters besides the name: a name of 106 fits, 107 does not and the old name stays.
         Assert.True(twitter.SetLevelName(new string('n', 106)));
@@ -185,7 +193,7 @@ public class TwitterTests : GameTest
         Assert.False(twitter.SelectFriend("@bob"));
         Assert.True(twitter.SetLevelName("short"));
         Assert.True(twitter.SelectFriend("@bob"));
-        Assert.Equal("short #socioball @bob socioball.example/get", twitter.AssembleTweet());
+        Assert.Equal("short #" + Tag + " @bob " + Link, twitter.AssembleTweet());
     }
 
     [Fact]
@@ -193,7 +201,7 @@ public class TwitterTests : GameTest
     {
         Start();
         OpenTab(0);
-        Scene.TwitterWafer.Tweets.Add(new Tweet { Text = "gone #socioball", LevelName = "gone",
+        Scene.TwitterWafer.Tweets.Add(new Tweet { Text = "gone #" + Tag, LevelName = "gone",
             ImageUrl = "file://" + Path.Combine(Saves, "missing.png") });
         Scene.ListBox.SetItems(ListTab.TabType.Twitter);
         Run(Grid + "0", "wait 3");
@@ -205,7 +213,7 @@ public class TwitterTests : GameTest
     [Fact]
     public void OfficialTimelineMarksASearchedLevelFeatured()
     {
-        TwitterAndroid.Account = "socioball";
+        TwitterAndroid.Account = Tag;
         ShareLevel();
         Run("click Container/Canvas/LeftPane/EditButton", "wait 1.5");
         OpenTab(1);
