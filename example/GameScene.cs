@@ -314,26 +314,29 @@ public static class GameScene
     static GameObject RoundButtonObject(GameObject parent, string name, object state)
     {
         var go = Ui(parent, name);
-        go.AddComponent<Image>();
-        var button = go.AddComponent<Button>();
-        var animator = go.AddComponent<Animator>();
-        animator.AddEvent("Pressed", "Pressed", state);
-        button.onClick.AddListener(() => animator.SetTrigger("Pressed"));
+        Pressable(go).AddEvent("Pressed", "Pressed", state);
         return go;
     }
 
     static void Tab(GameObject parent, string name, ListTab.TabType type)
     {
         var go = Ui(parent, name);
-        go.AddComponent<Image>();
-        var button = go.AddComponent<Button>();
-        var animator = go.AddComponent<Animator>();
+        var animator = Pressable(go);
         go.AddComponent<ListTab>().Type = type;
         Ui(go, "Icon").AddComponent<Image>();
         Ui(go, "Loading").AddComponent<Image>();
         animator.AddEvent("Pressed", "Selected");
         animator.AddEvent("LoadFlip", "Refreshed", null, 0.3f);
+    }
+
+    /// <summary>An image button whose click sets its animator's "Pressed" trigger; returns the animator.</summary>
+    static Animator Pressable(GameObject go)
+    {
+        go.AddComponent<Image>();
+        var button = go.AddComponent<Button>();
+        var animator = go.AddComponent<Animator>();
         button.onClick.AddListener(() => animator.SetTrigger("Pressed"));
+        return animator;
     }
 
     static void PopupBox(GameObject parent, string name)

@@ -61,6 +61,25 @@ public abstract class GameTest : IDisposable
         return Serializer.GetStringFromLevel(Scene.Level.gameObject);
     }
 
+    /// <summary>The board with a tile at cell (x, z), in the level string's order.</summary>
+    protected static string WithTile(string board, int x, int z, char tile)
+    {
+        char[] s = board.ToCharArray();
+        s[(9 - x) * 10 + 9 - z] = tile;
+        return new string(s);
+    }
+
+    protected string SavesText()
+    {
+        return File.ReadAllText(Path.Combine(Saves, "Saves.txt"));
+    }
+
+    /// <summary>Whether the list item shows its tick (shown ticks are scaled up from zero).</summary>
+    protected static bool Ticked(int item)
+    {
+        return GameObject.Find("Container/Canvas/LeftPane/ListBox/Grid/" + item + "/Tick").transform.localScale.x > 0.5f;
+    }
+
     protected int Count(string line)
     {
         return Log.FindAll(l => l == line).Count;

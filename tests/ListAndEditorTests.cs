@@ -7,18 +7,6 @@ public class ListAndEditorTests : GameTest
 {
     const string Item = "Container/Canvas/LeftPane/ListBox/Grid/";
 
-    static string Set(string board, int x, int z, char tile)
-    {
-        char[] s = board.ToCharArray();
-        s[(9 - x) * 10 + 9 - z] = tile;
-        return new string(s);
-    }
-
-    bool Ticked(int item)
-    {
-        return GameObject.Find(Item + item + "/Tick").transform.localScale.x > 0.5f;
-    }
-
     [Fact]
     public void TheListLoadsAChosenLevelAndTheArrowsStepThroughLevels()
     {
@@ -49,12 +37,12 @@ public class ListAndEditorTests : GameTest
         Assert.Equal(board, Board());
 
         Run("tap 5 7", "key Tab");
-        Assert.Equal(Set(board, 5, 7, 'A'), Board());
+        Assert.Equal(WithTile(board, 5, 7, 'A'), Board());
         Run("click Container/Canvas/ToggleLockButton", "wait 0.5");
         Assert.Equal(board, Board());
 
         // A tile dragged off the board leaves a blank tile behind.
-        board = Set(board, 5, 6, 'z');
+        board = WithTile(board, 5, 6, 'z');
         Run("drag 5 6 5 -3", "wait 1");
         Assert.Equal(board, Board());
 
@@ -114,7 +102,7 @@ public class ListAndEditorTests : GameTest
         Assert.Equal(SceneManager.View.Settings, Scene.CurrentView);
         Run("click Container/Canvas/SettingsBox/Mask/Anchor/Delete", "click Container/Canvas/SettingsBox/Mask/Anchor/Yes");
         Assert.Empty(Scene.SaveWafer.Records);
-        Assert.Empty(File.ReadAllText(Path.Combine(Saves, "Saves.txt")));
+        Assert.Empty(SavesText());
         Assert.Equal("Saves deleted", Scene.Popup.Text);
 
         Run("key Escape", "wait 1");

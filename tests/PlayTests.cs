@@ -10,9 +10,9 @@ public class PlayTests : GameTest
     /// <summary>A level string from tiles at board cells (x, z), blank elsewhere.</summary>
     static string Board(Dictionary<(int x, int z), char> cells)
     {
-        char[] s = new string('z', 100).ToCharArray();
-        foreach (var cell in cells) s[(9 - cell.Key.x) * 10 + 9 - cell.Key.z] = cell.Value;
-        return new string(s);
+        string board = new string('z', 100);
+        foreach (var cell in cells) board = WithTile(board, cell.Key.x, cell.Key.z, cell.Value);
+        return board;
     }
 
     /// <summary>Where the panel button of a tile kind sits, in board units.</summary>
@@ -24,11 +24,6 @@ public class PlayTests : GameTest
                 return child.localPosition.x + " " + child.localPosition.z;
         }
         return null;
-    }
-
-    string SavesText()
-    {
-        return File.ReadAllText(Path.Combine(Saves, "Saves.txt"));
     }
 
     [Fact]
@@ -87,8 +82,8 @@ public class PlayTests : GameTest
         Start();
         Assert.Equal(1, Scene.ListBox.CurrentLevelIndex);
         Run("click Container/Canvas/LeftPane/LevelsButton", "wait 1");
-        Assert.True(GameObject.Find("Container/Canvas/LeftPane/ListBox/Grid/0/Tick").transform.localScale.x > 0.5f);
-        Assert.False(GameObject.Find("Container/Canvas/LeftPane/ListBox/Grid/1/Tick").transform.localScale.x > 0.5f);
+        Assert.True(Ticked(0));
+        Assert.False(Ticked(1));
     }
 
     [Fact]

@@ -57,13 +57,12 @@ namespace Prime31
 	internal class TwitterLater : MonoBehaviour
 	{
 		private static TwitterLater instance;
-		private static float lastUpdate;
 		private static readonly List<(float time, Action action)> pending = new List<(float, Action)>();
 
 		public static void Add(Action action)
 		{
-			// The clock going back means the engine was reset: the old hidden object is gone with its scene.
-			if (instance == null || Time.realtimeSinceStartup < lastUpdate)
+			// After an engine reset the old hidden object is gone with its scene.
+			if (instance == null)
 				Restart();
 			pending.Add((Time.realtimeSinceStartup, action));
 		}
@@ -71,7 +70,6 @@ namespace Prime31
 		public static void Restart()
 		{
 			pending.Clear();
-			lastUpdate = 0f;
 			instance = new GameObject("Prime31Twitter").AddComponent<TwitterLater>();
 		}
 
@@ -83,10 +81,10 @@ namespace Prime31
 
 		void Update()
 		{
-			lastUpdate = Time.realtimeSinceStartup;
+			float now = Time.realtimeSinceStartup;
 			// Only what was queued before this frame began; handlers may queue more.
-			var due = pending.Where(p => p.time < lastUpdate).ToList();
-			pending.RemoveAll(p => p.time < lastUpdate);
+			var due = pending.Where(p => p.time < now).ToList();
+			pending.RemoveAll(p => p.time < now);
 			foreach (var p in due)
 				p.action();
 		}
@@ -142,8 +140,6 @@ namespace Prime31
 			{
 				Directory.CreateDirectory(Store);
 				long id = LoadStatuses().Select(s => s.Id).DefaultIfEmpty(0).Max() + 1;
-				while (File.Exists(Path.Combine(Store, id + ".json")))
-					id++;
 				var posted = new StoredStatus {
 					Id = id, Text = status, ScreenName = signedIn, Source = AppName ?? "",
 					CreatedAt = DateTime.UtcNow.ToString("ddd MMM dd HH:mm:ss +0000 yyyy", System.Globalization.CultureInfo.InvariantCulture) };

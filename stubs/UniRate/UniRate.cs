@@ -17,7 +17,7 @@ public class UniRate : MonoBehaviour
     {
         get
         {
-            if (instance == null || instance.gameObject == null)
+            if (instance == null)
             {
                 instance = new GameObject("UniRate").AddComponent<UniRate>();
             }

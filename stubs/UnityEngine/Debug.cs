@@ -7,10 +7,11 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static void Log(object message) { Engine.Output(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Engine.Output("Warning: " + (message == null ? "Null" : message.ToString())); }
-        public static void LogError(object message) { Engine.Output("Error: " + (message == null ? "Null" : message.ToString())); }
+        public static void Log(object message) { Engine.Output(Text(message)); }
+        public static void LogWarning(object message) { Engine.Output("Warning: " + Text(message)); }
+        public static void LogError(object message) { Engine.Output("Error: " + Text(message)); }
         public static void LogException(Exception e) { Engine.Output("Exception: " + e); }
+        static string Text(object message) { return message == null ? "Null" : message.ToString(); }
     }
 
     public class UnityException : Exception

@@ -23,7 +23,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject go in all) go.destroyed = true;
+            foreach (GameObject go in all.ToArray()) MarkDestroyed(go);
             all.Clear();
             pendingDestroys.Clear();
             sceneLoaded = false;

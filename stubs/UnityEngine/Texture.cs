@@ -50,24 +50,18 @@ namespace UnityEngine
                     data[i] = 255;
         }
 
-        private static byte ToByte(float f)
-        {
-            if (f <= 0f) return 0;
-            if (f >= 1f) return 255;
-            return (byte)Mathf.RoundToInt(f * 255f);
-        }
-
         private Color Read(int i)
         {
-            return new Color(data[i] / 255f, data[i + 1] / 255f, data[i + 2] / 255f, data[i + 3] / 255f);
+            return new Color32(data[i], data[i + 1], data[i + 2], data[i + 3]);
         }
 
         private void Write(int i, Color c)
         {
-            data[i] = ToByte(c.r);
-            data[i + 1] = ToByte(c.g);
-            data[i + 2] = ToByte(c.b);
-            data[i + 3] = format == TextureFormat.RGB24 ? (byte)255 : ToByte(c.a);
+            Color32 bytes = c;
+            data[i] = bytes.r;
+            data[i + 1] = bytes.g;
+            data[i + 2] = bytes.b;
+            data[i + 3] = format == TextureFormat.RGB24 ? (byte)255 : bytes.a;
         }
 
         public Color GetPixel(int x, int y)

@@ -74,8 +74,8 @@ public class iTween : MonoBehaviour
             object v;
             if (values.TryGetValue(AxisName(i), out v))
             {
-                start = With(start, i, Convert.ToSingle(v));
-                values[AxisName(i)] = Get(original, i);
+                start[i] = Convert.ToSingle(v);
+                values[AxisName(i)] = original[i];
             }
         }
         target.transform.localScale = start;
@@ -117,7 +117,7 @@ public class iTween : MonoBehaviour
             if (values.TryGetValue(AxisName(i), out v))
             {
                 tween.axes[i] = true;
-                tween.to = With(tween.to, i, Convert.ToSingle(v));
+                tween.to[i] = Convert.ToSingle(v);
             }
         }
         return tween;
@@ -136,19 +136,6 @@ public class iTween : MonoBehaviour
     private static string AxisName(int i)
     {
         return i == 0 ? "x" : i == 1 ? "y" : "z";
-    }
-
-    private static float Get(Vector3 v, int i)
-    {
-        return i == 0 ? v.x : i == 1 ? v.y : v.z;
-    }
-
-    private static Vector3 With(Vector3 v, int i, float value)
-    {
-        if (i == 0) v.x = value;
-        else if (i == 1) v.y = value;
-        else v.z = value;
-        return v;
     }
 
     private static EaseType ParseEase(object value)
@@ -191,7 +178,7 @@ public class iTween : MonoBehaviour
 
     private void Begin()
     {
-        running.RemoveAll(other => other == null || other.gameObject == null);
+        running.RemoveAll(other => other == null);
         foreach (iTween other in running.ToArray())
         {
             if (other.gameObject == gameObject && other.kind == kind)
@@ -240,7 +227,7 @@ public class iTween : MonoBehaviour
         {
             if (axes[i])
             {
-                current = With(current, i, Get(from, i) + (Get(to, i) - Get(from, i)) * e);
+                current[i] = from[i] + (to[i] - from[i]) * e;
             }
         }
         if (kind == Kind.Move) Position = current;
