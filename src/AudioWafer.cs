@@ -32,7 +32,9 @@ public class AudioWafer : MonoBehaviour
         TilePick,
         IntroWind,
         IntroPing,
-        Tick
+        Tick,
+        PlayButton,
+        StopButton
     }
 
     [Serializable]

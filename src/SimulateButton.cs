@@ -35,8 +35,8 @@ public class SimulateButton : ToggleButton
 		}
 
 		scene.AudioWafer.Play(scene.Level.IsSimulating ?
-			AudioWafer.SoundType.UIButton :
-			AudioWafer.SoundType.UIButton);
+			AudioWafer.SoundType.PlayButton :
+			AudioWafer.SoundType.StopButton);
 
 		// special case for tutorial mode
 		

@@ -96,11 +96,15 @@ public class PlayTests : GameTest
         Assert.True(fails > 0);
         Assert.Empty(SavesText());
 
+        int starts = Count("sound: PlayButton"), stops = Count("sound: StopButton");
         Run("key Space", "wait 0.5");
         Assert.True(Scene.Level.IsSimulating);
+        Assert.Equal(starts + 1, Count("sound: PlayButton"));
         Run("key Space", "wait 0.5");
         Assert.False(Scene.Level.IsSimulating);
         Assert.Equal(fails, Count("sound: Fail"));
+        Assert.Equal(starts + 1, Count("sound: PlayButton"));
+        Assert.Equal(stops + 1, Count("sound: StopButton"));
     }
 
     [Theory]
