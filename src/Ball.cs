@@ -214,7 +214,7 @@ public class Ball : MonoBehaviour
             foreach (Collider collider in hitColliders)
             {
                 Tile tile = collider.gameObject.GetComponent<Tile>();
-                if (tile == lastTouchedTile) continue;
+                if (tile == null || tile == lastTouchedTile) continue;
 
                 // Ball within half a unit of the tile centre in x and z is over that tile, so
                 // vertical speed is cleared.

@@ -34,8 +34,7 @@ public class Level : MonoBehaviour {
 	private int finishTilesRemaining;	/* Decrements as they are reached, so when it's 0 you win. */
 	
 	/// <summary>
-	/// Clears existing Tile children but keeps other children; resets both lists, so anything still
-	/// referenced by the old lists is dropped.
+	/// Clears existing Tile and Ball children but keeps other children, and resets both lists.
 	/// </summary>
 	public void Initialize(SceneManager scene)
 	{
@@ -44,7 +43,7 @@ public class Level : MonoBehaviour {
 		/* You may call Initialize again to start a fresh tile scene. */
 		foreach(Transform child in transform)
 		{
-			if(child.GetComponent<Tile>() != null || child.GetComponent<Tile>() != null)
+			if(child.GetComponent<Tile>() != null || child.GetComponent<Ball>() != null)
 				Destroy(child.gameObject);
 		}
 		

@@ -19,6 +19,7 @@ public class ListBox : MonoBehaviour
     private SceneManager scene;
     private List<ListItem> items;
     private WWW www;
+    private Coroutine loading;
 
     public void Initialize(SceneManager scene)
     {
@@ -193,40 +194,40 @@ public class ListBox : MonoBehaviour
     /// </summary>
     public void LoadCurrentLevel(bool winAnim)
     {
-        StopCoroutine("LoadLevel");
+        if (loading != null)
+            StopCoroutine(loading);
         if(this.www != null) 
             this.www.Dispose();
         this.www = null;
-        StartCoroutine(LoadLevel(winAnim, CurrentLevelTab, CurrentLevelIndex));
+        loading = StartCoroutine(LoadLevel(winAnim, CurrentLevelTab, CurrentLevelIndex));
     }
 
 	/// <summary>
-	/// This reads CurrentLevelTab and CurrentLevelIndex rather than the passed tab and index, so
-	/// those arguments are ignored.
+	/// Loads the level at the passed tab and index, which stay fixed while its image downloads.
 	/// </summary>
 	public IEnumerator LoadLevel(bool winAnim, ListTab.TabType tab, int levelIndex)
 	{
 		string levelName;
 		string levelString;
-		switch (CurrentLevelTab)
+		switch (tab)
 		{
 			case ListTab.TabType.BuiltIn:
-				levelName = Serializer.Levels[CurrentLevelIndex].Name;
-				levelString = Serializer.Levels[CurrentLevelIndex].String;
+				levelName = Serializer.Levels[levelIndex].Name;
+				levelString = Serializer.Levels[levelIndex].String;
 				break;
 			default:
 			    string url;
-				if (CurrentLevelTab == ListTab.TabType.Twitter)
+				if (tab == ListTab.TabType.Twitter)
 				{
-					levelName = scene.TwitterWafer.Tweets[CurrentLevelIndex].LevelName;
-					levelString = scene.TwitterWafer.Tweets[CurrentLevelIndex].LevelString;
-					url = scene.TwitterWafer.Tweets[CurrentLevelIndex].ImageUrl;
+					levelName = scene.TwitterWafer.Tweets[levelIndex].LevelName;
+					levelString = scene.TwitterWafer.Tweets[levelIndex].LevelString;
+					url = scene.TwitterWafer.Tweets[levelIndex].ImageUrl;
 				}
 				else
 				{
-					levelName = scene.TwitterWafer.Mentions[CurrentLevelIndex].LevelName;
-					levelString = scene.TwitterWafer.Mentions[CurrentLevelIndex].LevelString;
-					url = scene.TwitterWafer.Mentions[CurrentLevelIndex].ImageUrl;
+					levelName = scene.TwitterWafer.Mentions[levelIndex].LevelName;
+					levelString = scene.TwitterWafer.Mentions[levelIndex].LevelString;
+					url = scene.TwitterWafer.Mentions[levelIndex].ImageUrl;
 				}
 
 				// Tweets carry only an image URL at first; the level is decoded from the image
@@ -249,10 +250,10 @@ public class ListBox : MonoBehaviour
 				    {
 				        levelString = Steganography.Decode(this.www.texture);
 
-				        if (CurrentLevelTab == ListTab.TabType.Twitter)
-				            scene.TwitterWafer.Tweets[CurrentLevelIndex].LevelString = levelString;
+				        if (tab == ListTab.TabType.Twitter)
+				            scene.TwitterWafer.Tweets[levelIndex].LevelString = levelString;
 				        else
-				            scene.TwitterWafer.Mentions[CurrentLevelIndex].LevelString = levelString;
+				            scene.TwitterWafer.Mentions[levelIndex].LevelString = levelString;
 				    }
 				}
 

@@ -105,6 +105,7 @@ public class SceneManager : MonoBehaviour {
 		if (Config.Ads == Config.AdSource.AdColony || Config.Ads == Config.AdSource.All)
 		{
 			AdColony.OnVideoFinished = AdColonyAdFinished;
+			AdCountdown = Config.NumberOfLevelsBetweenAds;
 			AdColony.Configure(
 				"version:1.0,store:google", 
 				"YOUR_ADCOLONY_APP_ID", 
@@ -171,6 +172,7 @@ public class SceneManager : MonoBehaviour {
 			GameSplash.GetComponent<Image>().enabled = false;
 			ElvetecSplash.GetComponent<Image>().enabled = false;
 			ListBox.LoadFirstUnsolvedLevel();
+			TwitterWafer.FetchUserName(TwitterWafer.Op.FetchMentions);
 			SceneAnimator.SetBool("Splash", false);
 		}
 		else

@@ -85,9 +85,8 @@ public static class Serializer
         {
             for (int j = 0; j < 10; j++)
             {
-                // Walks a 10×10 grid; empty cells become 'z'. If every tile is matched before the
-                // grid ends, tileObjects[index] goes out of range.
-                if (Mathf.RoundToInt(tileObjects[index].transform.localPosition.x) == i)
+                // Walks a 10×10 grid; empty cells, and every cell after the last tile, become 'z'.
+                if (index < tileObjects.Count && Mathf.RoundToInt(tileObjects[index].transform.localPosition.x) == i)
                 {
                     if (Mathf.RoundToInt(tileObjects[index].transform.localPosition.z) == j)
                     {

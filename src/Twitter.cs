@@ -175,6 +175,7 @@ public class TwitterWafer : MonoBehaviourGUI
 		try
 		{
 			Tweets.Clear();
+			lastOldTweetId = null;
 
             var dict = (Dictionary<string, object>)o;
             var tweetsList = (List<object>)dict["statuses"];
@@ -186,7 +187,7 @@ public class TwitterWafer : MonoBehaviourGUI
 				Tweet Tweet = new Tweet() {
                     Text = tweetDict["text"].ToString(),
                     RetweetCount = int.Parse(tweetDict["retweet_count"].ToString()),
-                    IsARetweet = tweetDict["retweeted"].ToString() == "true",
+                    IsARetweet = tweetDict["retweeted"].ToString().ToLower() == "true",
 					Id = tweetDict["id"].ToString()
                 };
 
@@ -492,7 +493,7 @@ public class TwitterWafer : MonoBehaviourGUI
 				Tweet Mention = new Tweet() {
                     Text = mentionDict["text"].ToString(),
 					RetweetCount = int.Parse(mentionDict["retweet_count"].ToString()),
-					IsARetweet = mentionDict["retweeted"].ToString() == "true",
+					IsARetweet = mentionDict["retweeted"].ToString().ToLower() == "true",
 					Id = mentionDict["id"].ToString() };
 				
                 var userDict = (Dictionary<string, object>)mentionDict["user"];
@@ -594,6 +595,7 @@ public class TwitterWafer : MonoBehaviourGUI
 		if(friendsList.Count == 0)
 			return;
 		
+		Friends.Clear();
 		foreach(var Object in friendsList)
 		{
             var friendDict = (Dictionary<string, object>)Object;
@@ -674,6 +676,7 @@ public class TwitterWafer : MonoBehaviourGUI
 	public void ClearSelectedFriends()
 	{
 		selectedFriends.Clear();
+		tagString = ConcatList(selectedFriends);
 	}
 
 	private string ConcatList(List<string> list)

@@ -26,7 +26,7 @@ public class TwitterTag : MonoBehaviour
     public void SetSelected(bool selected)
     {
         this.selected = selected;
-        this.gameObject.GetComponent<Image>().color = Config.GetColor(selected ? Config.Colors.Base : Config.Colors.Dark2);
+        this.gameObject.GetComponent<Image>().color = Config.GetColor(selected ? Config.Colors.Base : Config.Colors.Dark1);
 
         if (selected)
         {

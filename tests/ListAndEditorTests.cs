@@ -91,6 +91,16 @@ public class ListAndEditorTests : GameTest
     }
 
     [Fact]
+    public void ReturnInPlayWritesTheLastCellEmptyWhileItsTileWaitsInThePanel()
+    {
+        File.WriteAllText(LevelsFile, "Edge#A" + new string('a', 99) + "\n");
+        Start();
+        Run("key Return");
+
+        Assert.EndsWith("foo 0#z" + new string('a', 99) + "\n", File.ReadAllText(LevelsFile));
+    }
+
+    [Fact]
     public void DeletingSavesAfterConfirmationClearsTheTicks()
     {
         Start();

@@ -98,6 +98,7 @@ public class PlayTests : GameTest
 
         int starts = Count("sound: PlayButton"), stops = Count("sound: StopButton");
         Run("key Space", "wait 0.5");
+        System.Console.WriteLine(string.Join("\n", Log));
         Assert.True(Scene.Level.IsSimulating);
         Assert.Equal(starts + 1, Count("sound: PlayButton"));
         Run("key Space", "wait 0.5");
@@ -105,6 +106,20 @@ public class PlayTests : GameTest
         Assert.Equal(fails, Count("sound: Fail"));
         Assert.Equal(starts + 1, Count("sound: PlayButton"));
         Assert.Equal(stops + 1, Count("sound: StopButton"));
+    }
+
+    [Fact]
+    public void ABallRollsAlongAColliderWithoutATile()
+    {
+        File.WriteAllText(LevelsFile, "Ledge#" + Board(new Dictionary<(int x, int z), char> { [(5, 9)] = '[', [(5, 8)] = 'a' }) + "\n");
+        Start();
+        var ledge = new GameObject("Ledge");
+        ledge.transform.SetParent(Scene.Level.transform);
+        ledge.transform.localPosition = new Vector3(5f, -0.4f, 6f);
+        ledge.AddComponent<BoxCollider>().size = new Vector3(1f, 0.2f, 3f);
+        Run("key Space", "wait 4");
+
+        Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
     }
 
     [Theory]

@@ -208,6 +208,15 @@ public class TwitterTests : GameTest
 
         Assert.Equal(AsPlayed(StringCompressor.Decompress(TwitterWafer.ErrorLevel)), Board());
         Assert.Null(Scene.TwitterWafer.Tweets[0].LevelString);
+
+        // A level chosen while the first one downloads, in the same frame, replaces that download.
+        Scene.TwitterWafer.Tweets.Add(new Tweet { Text = "kept #" + Tag, LevelName = "kept", LevelString = new string('a', 100) });
+        Scene.ListBox.SetItems(ListTab.TabType.Twitter);
+        Program.Command(Grid + "0");
+        Run(Grid + "1", "wait 3");
+
+        Assert.Equal(new string('a', 100), Board());
+        Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]
@@ -220,5 +229,24 @@ public class TwitterTests : GameTest
 
         Tweet tweet = Assert.Single(Scene.TwitterWafer.Tweets);
         Assert.True(tweet.Featured);
+    }
+
+    [Fact]
+    public void RefreshingTheTwitterTabListsNewerTimelineLevels()
+    {
+        // Posted from another app, so only the official timeline lists them.
+        TwitterAndroid.Account = Tag;
+        TwitterAndroid.AppName = "web";
+        ShareLevel();
+        Run("click Container/Canvas/LeftPane/EditButton", "wait 1.5");
+        OpenTab(1);
+        Assert.Single(Scene.TwitterWafer.Tweets);
+
+        Run("click Container/Canvas/LeftPane/LevelsButton", "wait 1", "click Container/Canvas/LeftPane/EditButton", "wait 1.5",
+            "click Container/Canvas/SimulateButton", "wait 3", "type Container/Canvas/TweetBox/LevelName/InputField second",
+            "click Container/Canvas/TweetBox/SendTweetButton", "wait 2", "click Container/Canvas/LeftPane/EditButton", "wait 1.5");
+        OpenTab(1);
+
+        Assert.Equal(2, Scene.TwitterWafer.Tweets.Count);
     }
 }

@@ -48,5 +48,6 @@ namespace UnityEngine
             return Coroutine.Begin(this, (IEnumerator)result, methodName);
         }
         public void StopCoroutine(string methodName) { Coroutine.Stop(this, c => c.methodName == methodName); }
+        public void StopCoroutine(Coroutine routine) { Coroutine.Stop(this, c => c == routine); }
     }
 }
