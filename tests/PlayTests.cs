@@ -98,7 +98,6 @@ public class PlayTests : GameTest
 
         int starts = Count("sound: PlayButton"), stops = Count("sound: StopButton");
         Run("key Space", "wait 0.5");
-        System.Console.WriteLine(string.Join("\n", Log));
         Assert.True(Scene.Level.IsSimulating);
         Assert.Equal(starts + 1, Count("sound: PlayButton"));
         Run("key Space", "wait 0.5");
