@@ -36,13 +36,13 @@ public static class GameScene
         camera.orthographicSize = 9f;
         camera.backgroundColor = new Color(0.22f, 0.5f, 0.6f, 1f);
 
-        var audio = new GameObject("AudioWafer").AddComponent<AudioWafer>();
-        var types = (AudioWafer.SoundType[])Enum.GetValues(typeof(AudioWafer.SoundType));
-        audio.Sounds = new AudioWafer.Sound[types.Length];
+        var audio = new GameObject("AudioManager").AddComponent<AudioManager>();
+        var types = (AudioManager.SoundType[])Enum.GetValues(typeof(AudioManager.SoundType));
+        audio.Sounds = new AudioManager.Sound[types.Length];
         for (int i = 0; i < types.Length; i++)
-            audio.Sounds[i] = new AudioWafer.Sound { Type = types[i], Clip = Resources.Load<AudioClip>("Sounds/" + types[i]) };
+            audio.Sounds[i] = new AudioManager.Sound { Type = types[i], Clip = Resources.Load<AudioClip>("Sounds/" + types[i]) };
 
-        new GameObject("TwitterWafer").AddComponent<TwitterWafer>();
+        new GameObject("TwitterClient").AddComponent<TwitterClient>();
 
         // The floor under everything: tiles find the pointer on it, and a click on it clears the selection.
         var plane = new GameObject("ColliderPlane");

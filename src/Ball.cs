@@ -56,7 +56,7 @@ public class Ball : MonoBehaviour
         if (this.transform.localPosition.y - Ball.Radius < -1.2f)
         {
             this.scene.Buttons["Simulate"].GetComponent<SimulateButton>().StopSimulation(true, false);
-            this.scene.AudioWafer.Play(AudioWafer.SoundType.Fail);
+            this.scene.AudioManager.Play(AudioManager.SoundType.Fail);
         }
 
         if (this.winAnimation)
@@ -65,7 +65,7 @@ public class Ball : MonoBehaviour
             // the win hop.
             if (transform.localPosition.y - Ball.Radius < 0.2f)
             {
-                this.scene.AudioWafer.Play(AudioWafer.SoundType.Win);
+                this.scene.AudioManager.Play(AudioManager.SoundType.Win);
                 winAnimation = false;
             }
         }
@@ -203,7 +203,7 @@ public class Ball : MonoBehaviour
                     currentTile.BallEnter(this);
                 }
 
-                this.scene.AudioWafer.Play(AudioWafer.SoundType.Collide);
+                this.scene.AudioManager.Play(AudioManager.SoundType.Collide);
             }
         }
 
@@ -238,7 +238,7 @@ public class Ball : MonoBehaviour
                 {
                     this.Velocity = new Vector3(Velocity.x * -1f, Velocity.y, Velocity.z * -1f);
                     this.transform.localPosition += 1.5f * this.Velocity;
-                    this.scene.AudioWafer.Play(AudioWafer.SoundType.Collide);
+                    this.scene.AudioManager.Play(AudioManager.SoundType.Collide);
                 }
                 else
                 {

@@ -37,7 +37,7 @@ public class BigBounceTile : Tile {
         // whatever the incoming speed.
         ball.StandardizeVelocity();
         ball.Velocity += Vector3.up * ImpulseMagnitude;
-        Scene.AudioWafer.Play(AudioWafer.SoundType.BigBounce);
+        Scene.AudioManager.Play(AudioManager.SoundType.BigBounce);
         // Exits at once, so RolledIn is cleared during the same contact.
         base.BallExit(ball);
         currentHeight = DisplacementHeight;

@@ -6,6 +6,6 @@ public class ClearButton : SimpleButton
 	public override void Pressed()
 	{
 		scene.Level.DestroyMovableTiles(true);
-		scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+		scene.AudioManager.Play(AudioManager.SoundType.UIButton);
 	}
 }

@@ -4,6 +4,6 @@ public class ClearEditorButton : SimpleButton
 	{
 		// Tweens the level to 100 'a' characters, a board of plain floor tiles.
 		scene.Level.TweenLevel(new string('a', 100), string.Empty, false);
-		scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+		scene.AudioManager.Play(AudioManager.SoundType.UIButton);
 	}
 }

@@ -7,7 +7,7 @@ public class EditButton : ToggleButton
 {
 	public override void Pressed(int state)
 	{
-		this.scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+		this.scene.AudioManager.Play(AudioManager.SoundType.UIButton);
 		this.scene.ToggleEditView();
 	}
 }

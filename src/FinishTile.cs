@@ -27,7 +27,7 @@ public class FinishTile : Tile
 			return;
 		}
 
-		Scene.AudioWafer.Play(AudioWafer.SoundType.FinishTile);
+		Scene.AudioManager.Play(AudioManager.SoundType.FinishTile);
 	}
 
 	public override void BallStay(Ball ball)

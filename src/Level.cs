@@ -164,13 +164,13 @@ public class Level : MonoBehaviour {
 		
 		if(Input.GetKeyDown(KeyCode.W))
 		{
-			print(scene.TwitterWafer.AssembleTweet()
+			print(scene.TwitterClient.AssembleTweet()
 				+ "\n" + scene.TweetBox.GetLevelNameCharLimit());
 		}
 		
 		if(Input.GetKeyDown(KeyCode.E))
 		{
-			scene.AudioWafer.Play(AudioWafer.SoundType.BigBounce);
+			scene.AudioManager.Play(AudioManager.SoundType.BigBounce);
 		}
 	}
 	
@@ -341,10 +341,10 @@ public class Level : MonoBehaviour {
 						totalMovableTiles++;
 				}
 				
-				if(!scene.TwitterWafer.IsLoggedIn)
+				if(!scene.TwitterClient.IsLoggedIn)
 				{
 					scene.Buttons["ToggleLock"].Show();
-					scene.TwitterWafer.LogIn();
+					scene.TwitterClient.LogIn();
 				}
 				else if(totalMovableTiles == 0)
 				{
@@ -360,7 +360,7 @@ public class Level : MonoBehaviour {
 			}
 			else if(scene.CurrentView == SceneManager.View.Play)
 			{
-				scene.SaveWafer.Save(scene.ListBox.GetCurrentLevelSaveString());
+				scene.SaveManager.Save(scene.ListBox.GetCurrentLevelSaveString());
 				
 				// A failure while showing an ad must not stop the rest of the win handling.
 				try

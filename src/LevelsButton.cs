@@ -6,6 +6,6 @@ public class LevelsButton : ToggleButton
 	public override void Pressed(int state)
 	{
 		scene.ToggleListView();
-		scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+		scene.AudioManager.Play(AudioManager.SoundType.UIButton);
 	}
 }

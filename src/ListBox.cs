@@ -35,11 +35,11 @@ public class ListBox : MonoBehaviour
         // Indices past the tweet count can only be the trailing "load more" item, so it fetches
         // older tweets instead of loading a level.
         if (CurrentlyShownTab == ListTab.TabType.Twitter &&
-            itemIndex >= scene.TwitterWafer.Tweets.Count)
+            itemIndex >= scene.TwitterClient.Tweets.Count)
         {
-            scene.TwitterWafer.FetchOldTweets();
+            scene.TwitterClient.FetchOldTweets();
             scene.Popup.Show("Loading more levels...", 3f);
-            scene.AudioWafer.Play(AudioWafer.SoundType.ListItem);
+            scene.AudioManager.Play(AudioManager.SoundType.ListItem);
             return false;
         }
 
@@ -51,7 +51,7 @@ public class ListBox : MonoBehaviour
         items[itemIndex].SetSelected(true);
         CurrentLevelTab = CurrentlyShownTab;
         CurrentLevelIndex = itemIndex;
-        scene.AudioWafer.Play(AudioWafer.SoundType.ListItem);
+        scene.AudioManager.Play(AudioManager.SoundType.ListItem);
         
         LoadCurrentLevel(false);
         return true;
@@ -84,15 +84,15 @@ public class ListBox : MonoBehaviour
                     itemsToAdd.Add(level.Name);
                 break;
             case ListTab.TabType.Twitter:
-                foreach (var tweet in scene.TwitterWafer.Tweets)
+                foreach (var tweet in scene.TwitterClient.Tweets)
                     itemsToAdd.Add(tweet.LevelName);
                 // The "load more" item is added only when more than one tweet is present; with
                 // zero or one tweet the list has no such item.
-                if(scene.TwitterWafer.Tweets.Count > 1)
+                if(scene.TwitterClient.Tweets.Count > 1)
                     itemsToAdd.Add(LoadMoreText);
                 break;
             case ListTab.TabType.Mentions:
-                foreach (var mention in scene.TwitterWafer.Mentions)
+                foreach (var mention in scene.TwitterClient.Mentions)
                     itemsToAdd.Add(mention.LevelName);
                 break;
         }
@@ -117,9 +117,9 @@ public class ListBox : MonoBehaviour
                 // A tick means a solved level; a star, meaning featured, shows only on unsolved
                 // Twitter levels because the tick takes precedence.
                 string saveString = GetLevelSaveString(tab, i); 
-                if (scene.SaveWafer.Records.Contains(saveString))
+                if (scene.SaveManager.Records.Contains(saveString))
                     item.Tick();
-                else if(tab == ListTab.TabType.Twitter && scene.TwitterWafer.Tweets[i].Featured)
+                else if(tab == ListTab.TabType.Twitter && scene.TwitterClient.Tweets[i].Featured)
                     item.Star();
             }
 
@@ -154,10 +154,10 @@ public class ListBox : MonoBehaviour
                 value = Mathf.Clamp(value, 0, Serializer.Levels.Length - 1);
                 break;
             case ListTab.TabType.Twitter:
-                value = Mathf.Clamp(value, 0, scene.TwitterWafer.Tweets.Count - 1);
+                value = Mathf.Clamp(value, 0, scene.TwitterClient.Tweets.Count - 1);
                 break;
             default:
-                value = Mathf.Clamp(value, 0, scene.TwitterWafer.Mentions.Count - 1);
+                value = Mathf.Clamp(value, 0, scene.TwitterClient.Mentions.Count - 1);
                 break;
         }
             
@@ -219,15 +219,15 @@ public class ListBox : MonoBehaviour
 			    string url;
 				if (tab == ListTab.TabType.Twitter)
 				{
-					levelName = scene.TwitterWafer.Tweets[levelIndex].LevelName;
-					levelString = scene.TwitterWafer.Tweets[levelIndex].LevelString;
-					url = scene.TwitterWafer.Tweets[levelIndex].ImageUrl;
+					levelName = scene.TwitterClient.Tweets[levelIndex].LevelName;
+					levelString = scene.TwitterClient.Tweets[levelIndex].LevelString;
+					url = scene.TwitterClient.Tweets[levelIndex].ImageUrl;
 				}
 				else
 				{
-					levelName = scene.TwitterWafer.Mentions[levelIndex].LevelName;
-					levelString = scene.TwitterWafer.Mentions[levelIndex].LevelString;
-					url = scene.TwitterWafer.Mentions[levelIndex].ImageUrl;
+					levelName = scene.TwitterClient.Mentions[levelIndex].LevelName;
+					levelString = scene.TwitterClient.Mentions[levelIndex].LevelString;
+					url = scene.TwitterClient.Mentions[levelIndex].ImageUrl;
 				}
 
 				// Tweets carry only an image URL at first; the level is decoded from the image
@@ -251,9 +251,9 @@ public class ListBox : MonoBehaviour
 				        levelString = Steganography.Decode(this.www.texture);
 
 				        if (tab == ListTab.TabType.Twitter)
-				            scene.TwitterWafer.Tweets[levelIndex].LevelString = levelString;
+				            scene.TwitterClient.Tweets[levelIndex].LevelString = levelString;
 				        else
-				            scene.TwitterWafer.Mentions[levelIndex].LevelString = levelString;
+				            scene.TwitterClient.Mentions[levelIndex].LevelString = levelString;
 				    }
 				}
 
@@ -272,7 +272,7 @@ public class ListBox : MonoBehaviour
         for (int i = 0; i < Serializer.Levels.Length; i++)
         {
             var saveString = GetLevelSaveString(ListTab.TabType.BuiltIn, i);
-            if (!scene.SaveWafer.Records.Contains(saveString))
+            if (!scene.SaveManager.Records.Contains(saveString))
             {
                 SetCurrentLevelIndex(i);
                 LoadCurrentLevel(false);
@@ -300,9 +300,9 @@ public class ListBox : MonoBehaviour
             case ListTab.TabType.BuiltIn:
                 return Serializer.Levels[index].Name + "#" + Serializer.Levels[index].String;
             case ListTab.TabType.Twitter:
-                return (scene.TwitterWafer.Tweets[index].LevelName + "#" + scene.TwitterWafer.Tweets[index].ImageUrl);
+                return (scene.TwitterClient.Tweets[index].LevelName + "#" + scene.TwitterClient.Tweets[index].ImageUrl);
             case ListTab.TabType.Mentions:
-                return scene.TwitterWafer.Mentions[index].LevelName + "#" + scene.TwitterWafer.Mentions[index].ImageUrl;
+                return scene.TwitterClient.Mentions[index].LevelName + "#" + scene.TwitterClient.Mentions[index].ImageUrl;
             default:
                 return null;
         }

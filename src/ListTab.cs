@@ -36,17 +36,17 @@ public class ListTab : MonoBehaviour
 
         // Counts of one or less are treated as not loaded yet; a login is started, or, when
         // already logged in, the flip animation is played to fetch.
-        if ((this.Type == TabType.Twitter && scene.TwitterWafer.Tweets.Count <= 1) ||
-            (this.Type == TabType.Mentions && scene.TwitterWafer.Mentions.Count <= 1))
+        if ((this.Type == TabType.Twitter && scene.TwitterClient.Tweets.Count <= 1) ||
+            (this.Type == TabType.Mentions && scene.TwitterClient.Mentions.Count <= 1))
         {
-            if (!scene.TwitterWafer.IsLoggedIn)
-                scene.TwitterWafer.LogIn();
+            if (!scene.TwitterClient.IsLoggedIn)
+                scene.TwitterClient.LogIn();
             else
                 this.gameObject.GetComponent<Animator>().Play("LoadFlip");
         }
             
 
-        scene.AudioWafer.Play(AudioWafer.SoundType.TabHeader);
+        scene.AudioManager.Play(AudioManager.SoundType.TabHeader);
     }
 
     /// <summary>
@@ -61,10 +61,10 @@ public class ListTab : MonoBehaviour
                 this.Animator.SetTrigger("Loaded");
                 break;
             case TabType.Twitter:
-                scene.TwitterWafer.FetchTweets();
+                scene.TwitterClient.FetchTweets();
                 break;
             case TabType.Mentions:
-                scene.TwitterWafer.FetchMentions();
+                scene.TwitterClient.FetchMentions();
                 break;
         }
     }

@@ -7,7 +7,7 @@ public class PreviewButton : ToggleButton
 
 	public override void Pressed(int state)
 	{
-		scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+		scene.AudioManager.Play(AudioManager.SoundType.UIButton);
 		scene.SetView(scene.CurrentView == SceneManager.View.Preview ? SceneManager.View.Edit : SceneManager.View.Preview);
 
 		if (scene.CurrentView == SceneManager.View.Preview)

@@ -31,24 +31,24 @@ public class RedButtonTile : Tile
 
 		UpdateTop();
 
-		Scene.AudioWafer.Play(AudioWafer.SoundType.RedButton);
+		Scene.AudioManager.Play(AudioManager.SoundType.RedButton);
 
 		// Elevator sounds play only when the level text holds the matching block character, so
 		// levels without those blocks stay quiet.
 		if (Scene.Level.CurrentLevelString.ToLower().Contains("j"))
 		{
-			Scene.AudioWafer.Play(DynamicBlockTile.Ascending ?
-				AudioWafer.SoundType.BlockFullRise :
-				AudioWafer.SoundType.BlockFall);
+			Scene.AudioManager.Play(DynamicBlockTile.Ascending ?
+				AudioManager.SoundType.BlockFullRise :
+				AudioManager.SoundType.BlockFall);
 		}
 
 		if (Scene.Level.CurrentLevelString.ToLower().Contains("n"))
 		{
 			// State 0 means the blocks are going back down to the lowest height; any other state
 			// means they are rising.
-			Scene.AudioWafer.Play(DynamicReverseBlockTile.State == 0 ?
-				AudioWafer.SoundType.BlockFall :
-				AudioWafer.SoundType.BlockHalfRise);
+			Scene.AudioManager.Play(DynamicReverseBlockTile.State == 0 ?
+				AudioManager.SoundType.BlockFall :
+				AudioManager.SoundType.BlockHalfRise);
 		}
 	}
 

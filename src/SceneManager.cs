@@ -23,9 +23,9 @@ public class SceneManager : MonoBehaviour {
 	public TilePanel TilePanel { get; set; }
 	public ListBox ListBox { get; set; }
 	public TweetBox TweetBox { get; set; }
-	public AudioWafer AudioWafer { get; set; }
-	public TwitterWafer TwitterWafer { get; set; }
-	public SaveWafer SaveWafer { get; set; }
+	public AudioManager AudioManager { get; set; }
+	public TwitterClient TwitterClient { get; set; }
+	public SaveManager SaveManager { get; set; }
 	public Popup Popup { get; set; }
 	public Popup LevelName { get; set; }
 	public SettingsBox SettingsBox { get; set; }
@@ -53,12 +53,12 @@ public class SceneManager : MonoBehaviour {
 		TilePanel = GameObject.Find("Container/Level/TilePanel").GetComponent<TilePanel>();
 		ListBox = GameObject.Find("Container/Canvas/LeftPane/ListBox").GetComponent<ListBox>();
 		TweetBox = GameObject.Find("Container/Canvas/TweetBox").GetComponent<TweetBox>();
-		TwitterWafer = GameObject.Find("TwitterWafer").GetComponent<TwitterWafer>();
+		TwitterClient = GameObject.Find("TwitterClient").GetComponent<TwitterClient>();
 		Popup = GameObject.Find("Container/Canvas/Popup").GetComponent<Popup>();
 		LevelName = GameObject.Find("Container/Canvas/RightPane/LevelName").GetComponent<Popup>();
 		SettingsBox = GameObject.Find("Container/Canvas/SettingsBox").GetComponent<SettingsBox>();
 		SceneAnimator = GameObject.Find("Container").GetComponent<Animator>();
-		AudioWafer = GameObject.Find("AudioWafer").GetComponent<AudioWafer>();
+		AudioManager = GameObject.Find("AudioManager").GetComponent<AudioManager>();
 		ColliderPlane = GameObject.Find("ColliderPlane").GetComponent<ColliderPlane>();
 		Outline = GameObject.Find("Container/Level/Outline").GetComponent<Outline>();
 		TutorialArrow = GameObject.Find("Container/Level/TutorialArrow");
@@ -91,7 +91,7 @@ public class SceneManager : MonoBehaviour {
 			{ "Mentions", GameObject.Find("Container/Canvas/LeftPane/ListTabs/Tab2").GetComponent<ListTab>() }
 		};
 
-		SaveWafer = new SaveWafer(this);
+		SaveManager = new SaveManager(this);
 	}
 	
 	private void Start()
@@ -116,8 +116,8 @@ public class SceneManager : MonoBehaviour {
 		Serializer.ReadAllLevelsFromFile();
 
 		MaterialStorage.Initialize(this);
-		AudioWafer.Initialize(this);
-		TwitterWafer.Initialize(this);
+		AudioManager.Initialize(this);
+		TwitterClient.Initialize(this);
 		TilePanel.Initialize(this);
 		ListBox.Initialize(this);
 		Level.Initialize(this);
@@ -172,12 +172,12 @@ public class SceneManager : MonoBehaviour {
 			GameSplash.GetComponent<Image>().enabled = false;
 			ElvetecSplash.GetComponent<Image>().enabled = false;
 			ListBox.LoadFirstUnsolvedLevel();
-			TwitterWafer.FetchUserName(TwitterWafer.Op.FetchMentions);
+			TwitterClient.FetchUserName(TwitterClient.Op.FetchMentions);
 			SceneAnimator.SetBool("Splash", false);
 		}
 		else
 		{
-			AudioWafer.Play(AudioWafer.SoundType.Intro);
+			AudioManager.Play(AudioManager.SoundType.Intro);
 		}
 	}
 	
@@ -186,7 +186,7 @@ public class SceneManager : MonoBehaviour {
 		if (Config.EnableIntro)
 		{
 			ListBox.LoadFirstUnsolvedLevel();
-			TwitterWafer.FetchUserName(TwitterWafer.Op.FetchMentions);
+			TwitterClient.FetchUserName(TwitterClient.Op.FetchMentions);
 		}
 
 		if (GameSplash != null)
@@ -222,9 +222,9 @@ public class SceneManager : MonoBehaviour {
 			SetView(View.Edit);
 
 			// Friends are fetched only once, on the first entry to the editor while logged in.
-			if (TwitterWafer.Friends.Count == 0 && TwitterWafer.IsLoggedIn)
+			if (TwitterClient.Friends.Count == 0 && TwitterClient.IsLoggedIn)
 			{
-				TwitterWafer.FetchFriends();
+				TwitterClient.FetchFriends();
 			}
 
 			if (Config.LoadEmptyLevelInEditMode)
@@ -410,12 +410,12 @@ public class SceneManager : MonoBehaviour {
 
 	public void PlayIntroWind()
 	{
-		AudioWafer.Play(AudioWafer.SoundType.IntroWind);
+		AudioManager.Play(AudioManager.SoundType.IntroWind);
 	}
 
 	public void PlayIntroPing()
 	{
-		AudioWafer.Play(AudioWafer.SoundType.IntroPing);
+		AudioManager.Play(AudioManager.SoundType.IntroPing);
 	}
 
 	public void SetFocusToLevelText()
@@ -427,7 +427,7 @@ public class SceneManager : MonoBehaviour {
 	{
 		// A tweet needs a level name. Without one, a popup asks for it for 2 seconds and nothing
 		// is sent.
-		if (string.IsNullOrEmpty(TwitterWafer.InputFieldLevelName))
+		if (string.IsNullOrEmpty(TwitterClient.InputFieldLevelName))
 		{
 			Popup.Show("Please enter a level name", 2);
 		}
@@ -478,7 +478,7 @@ public class SceneManager : MonoBehaviour {
 		File.WriteAllBytes(path, bytes);
 		Destroy(tex);
 
-		TwitterWafer.TweetLevel(bytes);
+		TwitterClient.TweetLevel(bytes);
 		
 		SetView(View.Edit);
 		Level.TweenLevel(levelString, string.Empty, winAnim: false);
@@ -489,7 +489,7 @@ public class SceneManager : MonoBehaviour {
 	public void IncrementCounterAndShowAd()
 	{
 		// No ads are shown while there are 10 or fewer save records.
-		if (SaveWafer.Records.Count <= 10)
+		if (SaveManager.Records.Count <= 10)
 		{
 			return;
 		}

@@ -6,6 +6,6 @@ public class SendTweetButton : SimpleButton
 	public override void Pressed()
 	{
 		scene.StartTweetProcess();
-		scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+		scene.AudioManager.Play(AudioManager.SoundType.UIButton);
 	}
 }

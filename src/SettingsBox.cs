@@ -39,23 +39,23 @@ public class SettingsBox : MonoBehaviour
 
     public void ConnectTwitter()
     {
-        scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
-        if (scene.TwitterWafer.IsLoggedIn)
+        scene.AudioManager.Play(AudioManager.SoundType.UIButton);
+        if (scene.TwitterClient.IsLoggedIn)
         {
-            scene.TwitterWafer.LogOut();
+            scene.TwitterClient.LogOut();
             RefreshConnectTwitterButton();
             scene.Popup.Show("Twitter disconnected successfully", 2f);
         }
         else
         {
-            scene.TwitterWafer.LogIn();
+            scene.TwitterClient.LogIn();
         }
     }
 
     public void RefreshConnectTwitterButton()
     {
         var text = TwitterAuth.transform.FindChild("Text").GetComponent<Text>();
-        text.text = scene.TwitterWafer.IsLoggedIn ? "Disconnect Twitter" : "Connect Twitter";
+        text.text = scene.TwitterClient.IsLoggedIn ? "Disconnect Twitter" : "Connect Twitter";
     }
 
     /// <summary>
@@ -63,22 +63,22 @@ public class SettingsBox : MonoBehaviour
     /// </summary>
     public void ClearSaves()
     {
-        scene.SaveWafer.Clear();
+        scene.SaveManager.Clear();
         scene.ListBox.ClearTicks();
         scene.Popup.Show("Saves deleted", 2f);
         deleteSaves.SetTrigger("Hide");
-        scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+        scene.AudioManager.Play(AudioManager.SoundType.UIButton);
     }
 
     public void ShowConfirmation()
     {
         deleteSaves.SetTrigger("Show");
-        scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+        scene.AudioManager.Play(AudioManager.SoundType.UIButton);
     }
 
     public void HideConfirmation()
     {
         deleteSaves.SetTrigger("Hide");
-        scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+        scene.AudioManager.Play(AudioManager.SoundType.UIButton);
     }
 }

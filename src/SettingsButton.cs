@@ -14,6 +14,6 @@ public class SettingsButton : ToggleButton
 			scene.ShowSettingsBox();
 		}
 
-		scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+		scene.AudioManager.Play(AudioManager.SoundType.UIButton);
 	}
 }

@@ -34,9 +34,9 @@ public class SimulateButton : ToggleButton
 			return;
 		}
 
-		scene.AudioWafer.Play(scene.Level.IsSimulating ?
-			AudioWafer.SoundType.PlayButton :
-			AudioWafer.SoundType.StopButton);
+		scene.AudioManager.Play(scene.Level.IsSimulating ?
+			AudioManager.SoundType.PlayButton :
+			AudioManager.SoundType.StopButton);
 
 		// special case for tutorial mode
 		

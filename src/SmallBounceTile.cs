@@ -35,7 +35,7 @@ public class SmallBounceTile : Tile
 		ball.StandardizeVelocity();
 		ball.Velocity += Vector3.up * SmallBounceTile.ImpulseMagnitude;
 
-		Scene.AudioWafer.Play(AudioWafer.SoundType.SmallBounce);
+		Scene.AudioManager.Play(AudioManager.SoundType.SmallBounce);
 
 		// Treated as left at once so the ball does not keep interacting with the pad while it is
 		// in the air.

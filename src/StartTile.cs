@@ -47,7 +47,7 @@ public class StartTile : Tile
 			return;
 		}
 		
-		Scene.AudioWafer.Play(AudioWafer.SoundType.StartTile);
+		Scene.AudioManager.Play(AudioManager.SoundType.StartTile);
 	}
 
 	public override void BallStay(Ball ball)

@@ -74,7 +74,7 @@ public class TeleportTile : Tile
 		// already has a target set and stays quiet.
 		if (this.otherTeleportTile != null && ball.RolledIn && TeleportTile.isActive && ball.TargetTeleportTile == null)
 		{
-			Scene.AudioWafer.Play(AudioWafer.SoundType.Teleport);
+			Scene.AudioManager.Play(AudioManager.SoundType.Teleport);
 		}
 	}
 

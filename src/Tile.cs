@@ -64,7 +64,7 @@ public abstract class Tile : MonoBehaviour {
             }
         }
 
-        Scene.AudioWafer.Play(AudioWafer.SoundType.TilePick);
+        Scene.AudioManager.Play(AudioManager.SoundType.TilePick);
     }
 
     private void OnMouseDrag() {
@@ -98,7 +98,7 @@ public abstract class Tile : MonoBehaviour {
 
                 // Tick only when the snapped cell changes, not on every drag frame.
                 if (Mathf.RoundToInt(pos.x) != lastGridPosX || Mathf.RoundToInt(pos.z) != lastGridPosZ) {
-                    Scene.AudioWafer.PlayTick();
+                    Scene.AudioManager.PlayTick();
                 }
                 lastGridPosX = Mathf.RoundToInt(pos.x);
                 lastGridPosZ = Mathf.RoundToInt(pos.z);
@@ -143,7 +143,7 @@ public abstract class Tile : MonoBehaviour {
             return;
         }
 
-        Scene.AudioWafer.ResetTick();
+        Scene.AudioManager.ResetTick();
 
         if (TileButton == null) {
             if (Scene.CurrentView == SceneManager.View.Play && !IsMovable) {
@@ -169,7 +169,7 @@ public abstract class Tile : MonoBehaviour {
                         iTween.MoveTo(gameObject, iTween.Hash(
                             "x", originalPosition.x, "y", 0f, "z", originalPosition.z,
                             "time", 0.5f, "islocal", true));
-                        Scene.AudioWafer.Play(AudioWafer.SoundType.InvalidTilePlace);
+                        Scene.AudioManager.Play(AudioManager.SoundType.InvalidTilePlace);
                     }
                     else {
                         Scene.TilePanel.IncrementTileButtonCount(GetChar());
@@ -177,7 +177,7 @@ public abstract class Tile : MonoBehaviour {
                         iTween.ScaleTo(gameObject, iTween.Hash(
                             "x", 0f, "z", 0f,
                             "time", 0.3f, "easeType", "easeInBack", "oncomplete", "ScaleOutCompleted"));
-                        Scene.AudioWafer.Play(AudioWafer.SoundType.InvalidTilePlace);
+                        Scene.AudioManager.Play(AudioManager.SoundType.InvalidTilePlace);
                     }
                     
                     if (Scene.Outline.TutorialMode && Scene.Outline.Step == 1) {
@@ -189,7 +189,7 @@ public abstract class Tile : MonoBehaviour {
                     // one drops from 0.25 back to floor height.
                     tile.transform.localPosition = originalPosition;
                     transform.localPosition -= new Vector3(0, 0.25f, 0);
-                    Scene.AudioWafer.Play(AudioWafer.SoundType.TilePlace);
+                    Scene.AudioManager.Play(AudioManager.SoundType.TilePlace);
                 }
                 else {
                     // Dropped from the panel onto a movable tile: that tile goes back into stock
@@ -199,7 +199,7 @@ public abstract class Tile : MonoBehaviour {
                     Scene.Level.RemoveTile(tile);
 
                     iTween.MoveTo(gameObject, iTween.Hash("y", transform.localPosition.y - 0.25f, "time", 0.3f, "islocal", true));
-                    Scene.AudioWafer.Play(AudioWafer.SoundType.TilePlace);
+                    Scene.AudioManager.Play(AudioManager.SoundType.TilePlace);
                 }
             }
             else if (!InGridBounds(transform.localPosition)) {
@@ -228,7 +228,7 @@ public abstract class Tile : MonoBehaviour {
                         "easeType", "easeInBack",
                         "oncomplete", "ScaleOutCompleted"));
                     Scene.Level.RemoveTile(this);
-                    Scene.AudioWafer.Play(AudioWafer.SoundType.TileRemove);
+                    Scene.AudioManager.Play(AudioManager.SoundType.TileRemove);
                     isScalingOut = true;
                 }
                 if (Scene.Outline.TutorialMode) {
@@ -237,7 +237,7 @@ public abstract class Tile : MonoBehaviour {
             }
             else {
                 iTween.MoveTo(gameObject, iTween.Hash("y", 0f, "time", 0.3f, "islocal", true));
-                Scene.AudioWafer.Play(AudioWafer.SoundType.TilePlace);
+                Scene.AudioManager.Play(AudioManager.SoundType.TilePlace);
                 if (Scene.Outline.TutorialMode) {
                     Scene.Outline.SetStep(2);
                 }

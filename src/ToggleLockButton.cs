@@ -17,7 +17,7 @@ public class ToggleLockButton : ToggleButton
 
 			scene.Level.SelectedTile.IsMovable = !scene.Level.SelectedTile.IsMovable;
 			scene.Level.SelectedTile.SetShaderColor();
-			scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+			scene.AudioManager.Play(AudioManager.SoundType.UIButton);
 		}
 	}
 

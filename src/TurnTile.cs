@@ -69,13 +69,13 @@ public class TurnTile : Tile
 			ball.SavedVelocity = -1.0f * orthogonalDirectionNormal * ball.Velocity.magnitude;
 			ball.InTurnableDirection = true;
 			ball.AngularVelocity *= -1.0f;
-			Scene.AudioWafer.Play(AudioWafer.SoundType.Turn);
+			Scene.AudioManager.Play(AudioManager.SoundType.Turn);
 		}
 		else if (Mathf.Abs(ballAngle - orthogonalDirectionAngle) < 0.001f)
 		{
 			ball.SavedVelocity = -1.0f * directionNormal * ball.Velocity.magnitude;
 			ball.InTurnableDirection = true;
-			Scene.AudioWafer.Play(AudioWafer.SoundType.Turn);
+			Scene.AudioManager.Play(AudioManager.SoundType.Turn);
 		}
 	}
 	

@@ -43,14 +43,14 @@ public class TweetBox : MonoBehaviour
     {
         if (scene == null || scene.CurrentView != SceneManager.View.TweetBox) return;
 
-        scene.TwitterWafer.SetLevelName(nameBox.text);
-        counter.text = scene.TwitterWafer.AssembleTweet().Length.ToString();
+        scene.TwitterClient.SetLevelName(nameBox.text);
+        counter.text = scene.TwitterClient.AssembleTweet().Length.ToString();
     }
 
     public void Reset()
     {
         nameBox.text = string.Empty;
-        scene.TwitterWafer.SetLevelName(nameBox.text);
+        scene.TwitterClient.SetLevelName(nameBox.text);
     }
 
     /// <summary>
@@ -58,19 +58,19 @@ public class TweetBox : MonoBehaviour
     /// </summary>
     public void ShowTags() 
     {
-        if (scene.TwitterWafer.Friends.Count == 0)
+        if (scene.TwitterClient.Friends.Count == 0)
             return;
 
         ClearTags();
 
         var grid = transform.ChildAt("Tags/Grid");
 
-        for (int i = 0; i < scene.TwitterWafer.Friends.Count; i++) 
+        for (int i = 0; i < scene.TwitterClient.Friends.Count; i++) 
         {
             var tag = ((GameObject)Instantiate(Resources.Load("Prefabs/UI/TwitterTag"))).GetComponent<TwitterTag>();
             tag.gameObject.name = i.ToString();
 
-			tag.Initialize(scene, scene.TwitterWafer.Friends[i].TwitterHandle, scene.TwitterWafer.Friends[i].Name);
+			tag.Initialize(scene, scene.TwitterClient.Friends[i].TwitterHandle, scene.TwitterClient.Friends[i].Name);
             tag.transform.SetParent(grid);
             tag.transform.localPosition = Vector3.zero;
             tag.transform.localScale = Vector3.one;

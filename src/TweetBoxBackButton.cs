@@ -6,6 +6,6 @@ public class TweetBoxBackButton : SimpleButton
 	public override void Pressed()
 	{
 		this.scene.HideTweetBox();
-		scene.AudioWafer.Play(AudioWafer.SoundType.UIButton);
+		scene.AudioManager.Play(AudioManager.SoundType.UIButton);
 	}
 }

@@ -35,7 +35,7 @@ public class TwitterUser
 	public string ProfileImageUrl;
 }
 
-public class TwitterWafer : MonoBehaviourGUI
+public class TwitterClient : MonoBehaviourGUI
 {
     public enum Op
     {
@@ -532,12 +532,12 @@ public class TwitterWafer : MonoBehaviourGUI
 		}
 
 		// The tab bobs only when it is not on screen and at least one mention is not reported as
-		// saved by SaveWafer, checked by level name and image URL.
+		// saved by SaveManager, checked by level name and image URL.
 		if(scene.ListBox.CurrentlyShownTab != ListTab.TabType.Mentions && !NoMentions)
 		{
 			foreach(var Mention in Mentions)
 			{
-				if(!scene.SaveWafer.LevelIsSaved(Mention.LevelName, Mention.ImageUrl))
+				if(!scene.SaveManager.LevelIsSaved(Mention.LevelName, Mention.ImageUrl))
 				{
 					scene.ListTabs["Mentions"].StartBobbing();
 					break;

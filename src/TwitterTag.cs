@@ -30,7 +30,7 @@ public class TwitterTag : MonoBehaviour
 
         if (selected)
         {
-            if (!scene.TwitterWafer.SelectFriend(this.gameObject.ComponentAt<Text>("Handle").text))
+            if (!scene.TwitterClient.SelectFriend(this.gameObject.ComponentAt<Text>("Handle").text))
             {
                 this.gameObject.GetComponent<Image>().color = Config.GetColor(Config.Colors.Dark1);
                 this.selected = false;
@@ -38,7 +38,7 @@ public class TwitterTag : MonoBehaviour
         }
         else
         {
-            scene.TwitterWafer.DeselectFriend(this.gameObject.ComponentAt<Text>("Handle").text);
+            scene.TwitterClient.DeselectFriend(this.gameObject.ComponentAt<Text>("Handle").text);
         }
     }
 

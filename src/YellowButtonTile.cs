@@ -29,7 +29,7 @@ public class YellowButtonTile : Tile
 
 		UpdateTop();
 
-		Scene.AudioWafer.Play(AudioWafer.SoundType.YellowButton);
+		Scene.AudioManager.Play(AudioManager.SoundType.YellowButton);
 	}
 
 	public override void BallExit(Ball ball)

@@ -111,7 +111,7 @@ public class ListAndEditorTests : GameTest
         Run("click Container/Canvas/SettingsButton", "wait 1");
         Assert.Equal(SceneManager.View.Settings, Scene.CurrentView);
         Run("click Container/Canvas/SettingsBox/Mask/Anchor/Delete", "click Container/Canvas/SettingsBox/Mask/Anchor/Yes");
-        Assert.Empty(Scene.SaveWafer.Records);
+        Assert.Empty(Scene.SaveManager.Records);
         Assert.Empty(SavesText());
         Assert.Equal("Saves deleted", Scene.Popup.Text);
 

@@ -35,17 +35,17 @@ public class SavingTests : IDisposable
     [Fact]
     public void SavesAreKeptInTheFileAndCleared()
     {
-        var saves = new SaveWafer(null);
+        var saves = new SaveManager(null);
         saves.SaveLevel("Corner", "a9b");
         saves.SaveLevel("Corner", "a9b");
         Assert.True(saves.LevelIsSaved("Corner", "a9b"));
         Assert.False(saves.LevelIsSaved("Corner", "a9c"));
 
-        var reread = new SaveWafer(null);
+        var reread = new SaveManager(null);
         Assert.Single(reread.Records);
         Assert.True(reread.LevelIsSaved("Corner", "a9b"));
 
         reread.Clear();
-        Assert.Empty(new SaveWafer(null).Records);
+        Assert.Empty(new SaveManager(null).Records);
     }
 }

@@ -38,9 +38,9 @@ public class SceneTests : GameTest
     public void TheTickRisesInPitchWhileDraggingAndResetsOnRelease()
     {
         Start();
-        var sources = (Dictionary<AudioWafer.SoundType, AudioSource>)typeof(AudioWafer)
-            .GetField("audioSources", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Scene.AudioWafer);
-        AudioSource tick = sources[AudioWafer.SoundType.Tick];
+        var sources = (Dictionary<AudioManager.SoundType, AudioSource>)typeof(AudioManager)
+            .GetField("audioSources", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Scene.AudioManager);
+        AudioSource tick = sources[AudioManager.SoundType.Tick];
         Transform level = Scene.Level.transform;
         Func<float, Vector3> at = z => Camera.main.WorldToScreenPoint(level.TransformPoint(new Vector3(5, 0.1f, z)));
 

@@ -14,7 +14,7 @@ public class TwitterTests : GameTest
 
     static string Constant(string name)
     {
-        return (string)typeof(TwitterWafer).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        return (string)typeof(TwitterClient).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
     }
 
     public TwitterTests()
@@ -88,7 +88,7 @@ public class TwitterTests : GameTest
         Run("click Container/Canvas/LeftPane/EditButton", "wait 1.5");
         OpenTab(1);
 
-        Tweet tweet = Assert.Single(Scene.TwitterWafer.Tweets);
+        Tweet tweet = Assert.Single(Scene.TwitterClient.Tweets);
         Assert.Equal("my  first level #" + Tag + " @bob " + Link, tweet.Text);
         Assert.Equal("alice", tweet.User.TwitterHandle);
         Run(Grid + "0", "wait 3");
@@ -106,7 +106,7 @@ public class TwitterTests : GameTest
         OpenTab(2);                               // signs in
         Run("click Container/Canvas/LeftPane/ListTabs/Tab2", "wait 1");
 
-        Tweet mention = Assert.Single(Scene.TwitterWafer.Mentions);
+        Tweet mention = Assert.Single(Scene.TwitterClient.Mentions);
         Assert.Equal("alice", mention.User.TwitterHandle);
         Run(Grid + "0", "wait 3");
         Assert.Equal(board, mention.LevelString);
@@ -133,7 +133,7 @@ public class TwitterTests : GameTest
         Start();
         WinEditorLevel(true);
 
-        Assert.True(Scene.TwitterWafer.IsLoggedIn);
+        Assert.True(Scene.TwitterClient.IsLoggedIn);
         Assert.Equal(SceneManager.View.Edit, Scene.CurrentView);
         Assert.Equal("Twitter connected successfully", Scene.Popup.Text);
     }
@@ -155,12 +155,12 @@ public class TwitterTests : GameTest
     {
         Start();
         ToggleTwitterInSettings();
-        Assert.True(Scene.TwitterWafer.IsLoggedIn);
+        Assert.True(Scene.TwitterClient.IsLoggedIn);
         Assert.Equal("Twitter connected successfully", Scene.Popup.Text);
         Assert.Equal("Disconnect Twitter", Scene.SettingsBox.gameObject.ComponentAt<UnityEngine.UI.Text>("TwitterButton/Text").text);
 
         Run("click Container/Canvas/SettingsBox/TwitterButton", "wait 0.2");
-        Assert.False(Scene.TwitterWafer.IsLoggedIn);
+        Assert.False(Scene.TwitterClient.IsLoggedIn);
         Assert.Equal("Twitter disconnected successfully", Scene.Popup.Text);
         Assert.Equal("Connect Twitter", Scene.SettingsBox.gameObject.ComponentAt<UnityEngine.UI.Text>("TwitterButton/Text").text);
     }
@@ -172,7 +172,7 @@ public class TwitterTests : GameTest
         Start();
         ToggleTwitterInSettings();
 
-        Assert.False(Scene.TwitterWafer.IsLoggedIn);
+        Assert.False(Scene.TwitterClient.IsLoggedIn);
         Assert.Equal("Twitter login failed", Scene.Popup.Text);
     }
 
@@ -180,7 +180,7 @@ public class TwitterTests : GameTest
     public void LevelNameKeepsTheTweetWithin140Characters()
     {
         Start();
-        TwitterWafer twitter = Scene.TwitterWafer;
+        TwitterClient twitter = Scene.TwitterClient;
 
         Assert.True(twitter.SetLevelName("a#b@c"));
         Assert.Equal("a b c #" + Tag + "  " + Link, twitter.AssembleTweet());
@@ -201,16 +201,16 @@ public class TwitterTests : GameTest
     {
         Start();
         OpenTab(0);
-        Scene.TwitterWafer.Tweets.Add(new Tweet { Text = "gone #" + Tag, LevelName = "gone",
+        Scene.TwitterClient.Tweets.Add(new Tweet { Text = "gone #" + Tag, LevelName = "gone",
             ImageUrl = "file://" + Path.Combine(Saves, "missing.png") });
         Scene.ListBox.SetItems(ListTab.TabType.Twitter);
         Run(Grid + "0", "wait 3");
 
-        Assert.Equal(AsPlayed(StringCompressor.Decompress(TwitterWafer.ErrorLevel)), Board());
-        Assert.Null(Scene.TwitterWafer.Tweets[0].LevelString);
+        Assert.Equal(AsPlayed(StringCompressor.Decompress(TwitterClient.ErrorLevel)), Board());
+        Assert.Null(Scene.TwitterClient.Tweets[0].LevelString);
 
         // A level chosen while the first one downloads, in the same frame, replaces that download.
-        Scene.TwitterWafer.Tweets.Add(new Tweet { Text = "kept #" + Tag, LevelName = "kept", LevelString = new string('a', 100) });
+        Scene.TwitterClient.Tweets.Add(new Tweet { Text = "kept #" + Tag, LevelName = "kept", LevelString = new string('a', 100) });
         Scene.ListBox.SetItems(ListTab.TabType.Twitter);
         Program.Command(Grid + "0");
         Run(Grid + "1", "wait 3");
@@ -227,7 +227,7 @@ public class TwitterTests : GameTest
         Run("click Container/Canvas/LeftPane/EditButton", "wait 1.5");
         OpenTab(1);
 
-        Tweet tweet = Assert.Single(Scene.TwitterWafer.Tweets);
+        Tweet tweet = Assert.Single(Scene.TwitterClient.Tweets);
         Assert.True(tweet.Featured);
     }
 
@@ -240,13 +240,13 @@ public class TwitterTests : GameTest
         ShareLevel();
         Run("click Container/Canvas/LeftPane/EditButton", "wait 1.5");
         OpenTab(1);
-        Assert.Single(Scene.TwitterWafer.Tweets);
+        Assert.Single(Scene.TwitterClient.Tweets);
 
         Run("click Container/Canvas/LeftPane/LevelsButton", "wait 1", "click Container/Canvas/LeftPane/EditButton", "wait 1.5",
             "click Container/Canvas/SimulateButton", "wait 3", "type Container/Canvas/TweetBox/LevelName/InputField second",
             "click Container/Canvas/TweetBox/SendTweetButton", "wait 2", "click Container/Canvas/LeftPane/EditButton", "wait 1.5");
         OpenTab(1);
 
-        Assert.Equal(2, Scene.TwitterWafer.Tweets.Count);
+        Assert.Equal(2, Scene.TwitterClient.Tweets.Count);
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class AudioWafer : MonoBehaviour
+public class AudioManager : MonoBehaviour
 {
     public enum SoundType
     {
@@ -62,7 +62,7 @@ public class AudioWafer : MonoBehaviour
             {
                 Debug.LogError(string.Format(
                     "Duplicate sound type '{0}' in Sounds. " + 
-                    "Check the Sounds array in the AudioWafer inspector.", 
+                    "Check the Sounds array in the AudioManager inspector.", 
                     sound.Type.ToString()));
                 continue;
             }

@@ -7,9 +7,9 @@ using UnityEngine;
 /// <summary>
 /// Local save list kept as one record per line in Saves.txt, mirrored in the Records set.
 /// </summary>
-public class SaveWafer
+public class SaveManager
 {
-    public SaveWafer(SceneManager scene)
+    public SaveManager(SceneManager scene)
     {
         Path = Application.persistentDataPath + "/Saves.txt";
 
