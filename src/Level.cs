@@ -272,9 +272,7 @@ public class Level : MonoBehaviour {
 			int aZ = Mathf.RoundToInt(a.transform.localPosition.z);
 			int bZ = Mathf.RoundToInt(b.transform.localPosition.z);
 			
-			int comeFirst = -1;
-			
-			int result = comeFirst * aZ.CompareTo(bZ);
+			int result = -aZ.CompareTo(bZ);
 			if(result != 0)
 				return result;
 			return aX.CompareTo(bX);
@@ -349,7 +347,7 @@ public class Level : MonoBehaviour {
 				else if(totalMovableTiles == 0)
 				{
 					scene.Buttons["ToggleLock"].Show();
-					scene.Popup.Show("Unlock at least one tile and then play to share your level", 6);
+					scene.Popup.Show(Config.MessageUnlockTiles, 6);
 				}
 				else
 				{
@@ -397,7 +395,7 @@ public class Level : MonoBehaviour {
 				}
 				else
 				{
-					// Non-story levels are ticked later, once the list box has opened.
+					// Levels from the other tabs are ticked later, once the list box has opened.
 					scene.TickCurrentLevelAfterListBoxShown = true;
 					scene.Buttons["Levels"].GetComponent<Animator>().SetTrigger("Pressed");
 				}
@@ -646,7 +644,6 @@ public class Level : MonoBehaviour {
 		
 		// Keeps the games iterations of pics filed 
 		int i = 0;
-		i = 0;
 		// Uses the first free index from 0 to 99; once all exist, index 100 is used and
 		// overwritten every time.
 		while(i < 100)
@@ -673,7 +670,7 @@ public class Level : MonoBehaviour {
 		{
 			// The last argument is a size multiplier, so this capture is four times the screen
 			// resolution.
-			Application.CaptureScreenshot(filePath + "/Socioball" + i + ".png", 4);
+			Application.CaptureScreenshot(path, 4);
 		}
 		
 	}

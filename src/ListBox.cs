@@ -244,7 +244,7 @@ public class ListBox : MonoBehaviour
 				    {
 						// On a download error a fixed compressed level string is used instead, and
 						// it is not cached, so the next load tries the download again.
-						levelString = StringCompressor.Decompress("a33ia12ca9ea5[Ia3!a32");
+						levelString = StringCompressor.Decompress(TwitterClient.ErrorLevel);
 				    }
 				    else
 				    {

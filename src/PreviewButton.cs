@@ -1,5 +1,5 @@
 /// <summary>
-/// Toggles between the list and preview views and reloads the level on each switch.
+/// Toggles between the edit and preview views and reloads the level on each switch.
 /// </summary>
 public class PreviewButton : ToggleButton
 {

@@ -30,19 +30,19 @@ public class QuadShadow : MonoBehaviour {
 	/// </summary>
 	public static void Create(GameObject shadowObject, bool ballShadow)
 	{
-		QuadShadow temp;
+		QuadShadow shadow;
 		if(ballShadow == false)
 		{
-			temp = ((GameObject)Instantiate(Resources.Load(
+			shadow = ((GameObject)Instantiate(Resources.Load(
 				"Prefabs/tileshadow"))).GetComponent<QuadShadow>();
 		}
 		else
 		{
-			temp = ((GameObject)Instantiate(Resources.Load(
+			shadow = ((GameObject)Instantiate(Resources.Load(
 				"Prefabs/ballshadow"))).GetComponent<QuadShadow>();
 		}
-		temp.transform.parent = shadowObject.transform;
+		shadow.transform.parent = shadowObject.transform;
 		
-		temp.BallShadow = ballShadow;
+		shadow.BallShadow = ballShadow;
 	}
 }

@@ -33,7 +33,7 @@ public class RedButtonTile : Tile
 
 		Scene.AudioManager.Play(AudioManager.SoundType.RedButton);
 
-		// Elevator sounds play only when the level text holds the matching block character, so
+		// Block sounds play only when the level text holds the matching block character, so
 		// levels without those blocks stay quiet.
 		if (Scene.Level.CurrentLevelString.ToLower().Contains("j"))
 		{

@@ -30,7 +30,7 @@ public class SettingsBox : MonoBehaviour
 
         // The credits text uses "#" and "^" as open and close markers, which are replaced by
         // rich-text color tags in the Light2 color as RRGGBB hex.
-        Color32 c = (Color32)Config.GetColor(Config.Colors.Light2);
+        Color32 c = Config.GetColor(Config.Colors.Light2);
         string hexColor = c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2");
         this.gameObject.ComponentAt<Text>("Credits/Container/Roles").text = this.gameObject.ComponentAt<Text>("Credits/Container/Roles").text
             .Replace("#", "<color=#" + hexColor + ">")
@@ -44,7 +44,7 @@ public class SettingsBox : MonoBehaviour
         {
             scene.TwitterClient.LogOut();
             RefreshConnectTwitterButton();
-            scene.Popup.Show("Twitter disconnected successfully", 2f);
+            scene.Popup.Show(Config.MessageLogoutDone, 2f);
         }
         else
         {

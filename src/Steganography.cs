@@ -14,13 +14,12 @@ public class Steganography : MonoBehaviour
 	public static Texture2D Encode(Texture2D image, string message)
 	{
 		Texture2D encodedImage = new Texture2D(image.width, image.height);
-		int messageLength = 0;
         // Characters outside ASCII are encoded as '?'.
         Encoding encoding = Encoding.ASCII;
 		byte[] messageBytes = encoding.GetBytes(message);
 		BitArray messageBits = new BitArray(messageBytes);
 
-		messageLength = messageBits.Length;
+		int messageLength = messageBits.Length;
 
 		BitArray messageLengthBits = new BitArray(BitConverter.GetBytes(messageLength));
 

@@ -87,7 +87,7 @@ public abstract class Tile : MonoBehaviour {
                 Vector3 pos = new Vector3(Mathf.Round(transform.localPosition.x), 0.25f, Mathf.Round(transform.localPosition.z));
                 Tile tile = GetTileAt(pos);
 
-                // A fixed tile in Level view blocks snapping, so the dragged tile follows the
+                // A fixed tile in Play view blocks snapping, so the dragged tile follows the
                 // pointer freely over it, still lifted.
                 if (Scene.CurrentView == SceneManager.View.Edit || tile == null || tile.IsMovable) {
                     transform.localPosition = pos;
@@ -122,7 +122,7 @@ public abstract class Tile : MonoBehaviour {
 
         Scene.SetButtonActivation(true);
 
-        // Clicking the start tile in Level view works as a press on the Simulate button and does
+        // Clicking the start tile in Play view works as a press on the Simulate button and does
         // nothing else.
         if (Scene.CurrentView == SceneManager.View.Play && gameObject.GetComponent<StartTile>() != null) {
             Scene.Buttons["Simulate"].GetComponent<Animator>().SetTrigger("Pressed");
@@ -206,11 +206,11 @@ public abstract class Tile : MonoBehaviour {
                 // In Edit view a tile dragged off the grid leaves a blank tile ("tile_z") in its
                 // old cell, so the cell is not left empty.
                 if (Scene.CurrentView == SceneManager.View.Edit && InGridBounds(originalPosition)) {
-                    var tempTileObj = (GameObject)Instantiate(Resources.Load("Prefabs/tile_z"));
-                    tempTileObj.transform.parent = GameObject.Find("Level").transform;
-                    tempTileObj.transform.localPosition = originalPosition;
-                    tempTileObj.GetComponent<Tile>().Initialize(Scene);
-                    Scene.Level.AddTile(tempTileObj.GetComponent<Tile>());
+                    var blankTileObj = (GameObject)Instantiate(Resources.Load("Prefabs/tile_z"));
+                    blankTileObj.transform.parent = GameObject.Find("Level").transform;
+                    blankTileObj.transform.localPosition = originalPosition;
+                    blankTileObj.GetComponent<Tile>().Initialize(Scene);
+                    Scene.Level.AddTile(blankTileObj.GetComponent<Tile>());
                 }
                 if (Scene.CurrentView == SceneManager.View.Edit) {
                     Scene.Level.SetSelectedTile(null);
@@ -282,8 +282,8 @@ public abstract class Tile : MonoBehaviour {
         // Shadow quads and camera children keep their own materials.
         foreach (Transform child in transform) {
             if (child.GetComponent<QuadShadow>() != null || child.GetComponent<Camera>() != null) continue;
-            // Grid tiles show the Locked variant when IsMovable is true. A panel tile with no
-            // stock left is drawn Bland.
+            // Grid tiles show the Unlocked variant when IsMovable is true. A panel tile with no
+            // stock left takes the ZeroCount variant.
             if (TileButton == null) {
                 child.renderer.material = Scene.MaterialStorage.GetTileMaterial(GetChar(),
                                                                                 IsMovable ? MaterialStorage.MaterialVariant.Unlocked : MaterialStorage.MaterialVariant.Normal);
@@ -396,7 +396,7 @@ public abstract class Tile : MonoBehaviour {
         transform.parent = GameObject.Find("Level").transform;
         transform.position = MousePositionOnFloor();
         transform.localScale = Vector3.one;
-        // Tiles placed by the player in Level view are movable; in Edit view they start fixed.
+        // Tiles placed by the player in Play view are movable; in Edit view they start fixed.
         IsMovable = Scene.CurrentView != SceneManager.View.Edit;
         // Must run before TileButton is cleared: the button lowers its count and spawns a
         // replacement tile.

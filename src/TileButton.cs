@@ -34,7 +34,7 @@ public class TileButton : MonoBehaviour {
                 countMesh.text = string.Empty;
             }
 
-            // Refreshes the held tile's material so an empty slot looks Bland.
+            // Refreshes the held tile's material so an empty slot takes the ZeroCount variant.
             tile.SetShaderColor();
         }
     }
@@ -70,7 +70,7 @@ public class TileButton : MonoBehaviour {
 
     public void TileSeparated(Tile separatedTile) {
         if (scene.CurrentView == SceneManager.View.Play) {
-            // Stock is spent only in Level view; Edit view keeps the count.
+            // Stock is spent only in Play view; Edit view keeps the count.
             Count--;
         }
         if (Config.SmallScreen) {

@@ -23,7 +23,7 @@ public class TilePanel : MonoBehaviour {
 
         int count = 0;
 
-        // In Edit view stock is 100. In Level view it is the number of uppercase copies of this
+        // In Edit view stock is 100. In Play view it is the number of uppercase copies of this
         // kind in the level string; for tileChar 'a', "aAbA" gives 2.
         if (scene.CurrentView == SceneManager.View.Edit) {
             count = 100;

@@ -1,14 +1,13 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using System.Security.AccessControl;
 
 public class TweetBox : MonoBehaviour
 {
     /// <summary>
     /// Default maximum length of the level name in characters, applied to the input field.
     /// </summary>
-    public const int DefaulLevelNameCharLimit = 20;
+    public const int DefaultLevelNameCharLimit = 20;
 
     private SceneManager scene;
     private Text counter;
@@ -30,7 +29,7 @@ public class TweetBox : MonoBehaviour
         nameBox = this.gameObject.ComponentAt<InputField>("LevelName/InputField");
         nameBox.transform.FindChild("Placeholder").GetComponent<Text>().color = Config.GetColor(Config.Colors.Light2);
         nameBox.keyboardType = TouchScreenKeyboardType.ASCIICapable;
-	    SetLevelNameCharLimit(DefaulLevelNameCharLimit);
+	    SetLevelNameCharLimit(DefaultLevelNameCharLimit);
 
         tags = new List<TwitterTag>();
 	}

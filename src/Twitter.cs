@@ -133,12 +133,12 @@ public class TwitterClient : MonoBehaviourGUI
 	public void LogInDone(string s)
 	{
 		scene.SettingsBox.RefreshConnectTwitterButton();
-		scene.Popup.Show("Twitter connected successfully", 2f);
+		scene.Popup.Show(Config.MessageLoginDone, 2f);
 	}
 
 	public void LogInFailed(string s)
 	{
-		scene.Popup.Show("Twitter login failed", 2f);
+		scene.Popup.Show(Config.MessageLoginFailed, 2f);
 	}
 
 	public void FetchTweets()
@@ -180,9 +180,9 @@ public class TwitterClient : MonoBehaviourGUI
             var dict = (Dictionary<string, object>)o;
             var tweetsList = (List<object>)dict["statuses"];
 
-			foreach(var Object in tweetsList)
+			foreach(var item in tweetsList)
 			{
-                var tweetDict = (Dictionary<string, object>)Object;
+                var tweetDict = (Dictionary<string, object>)item;
 
 				Tweet Tweet = new Tweet() {
                     Text = tweetDict["text"].ToString(),
@@ -318,9 +318,9 @@ public class TwitterClient : MonoBehaviourGUI
 			var OldTweets = new List<Tweet>();
             var tweetsList = (List<object>) o;
 
-			foreach(var Object in tweetsList)
+			foreach(var item in tweetsList)
 			{
-                var tweetDict = (Dictionary<string, object>)Object;
+                var tweetDict = (Dictionary<string, object>)item;
 				
 				Tweet Tweet = new Tweet() {
 					Text = tweetDict["text"].ToString(),
@@ -444,8 +444,6 @@ public class TwitterClient : MonoBehaviourGUI
 			return;
 		}
 
-		var username = string.Empty;
-
 		// Needs the screen name first. FetchUserName(Op.FetchMentions) fetches it and then calls
 		// this method again.
 		if(string.IsNullOrEmpty(UserName))
@@ -453,11 +451,9 @@ public class TwitterClient : MonoBehaviourGUI
 			FetchUserName(Op.FetchMentions);
 			return;
 		}
-		
-		username = UserName;
 
 		Dictionary<string, string> parameters = new Dictionary<string, string>() {
-			{ "q", "@" + username + " #" + HashTag + " source:" + HashTag + " -RT" },
+			{ "q", "@" + UserName + " #" + HashTag + " source:" + HashTag + " -RT" },
 			{ "count", "99" },
 		};
 		lastOp = Op.FetchMentions;
@@ -486,9 +482,9 @@ public class TwitterClient : MonoBehaviourGUI
 				Mentions.Add(Mention);
             }
 
-			foreach(var Object in mentionsList)
+			foreach(var item in mentionsList)
 			{
-				var mentionDict = (Dictionary<string, object>)Object;
+				var mentionDict = (Dictionary<string, object>)item;
 
 				Tweet Mention = new Tweet() {
                     Text = mentionDict["text"].ToString(),
@@ -572,10 +568,8 @@ public class TwitterClient : MonoBehaviourGUI
 			return;
 		}
 
-		var userName = UserName;
-
 		Dictionary<string, string> parameters = new Dictionary<string, string>() {
-			{ "screen_name", userName },
+			{ "screen_name", UserName },
 			{ "cursor", "-1" },
 			{ "count", "200" },
 			{ "skip_status", "true" },
@@ -596,9 +590,9 @@ public class TwitterClient : MonoBehaviourGUI
 			return;
 		
 		Friends.Clear();
-		foreach(var Object in friendsList)
+		foreach(var item in friendsList)
 		{
-            var friendDict = (Dictionary<string, object>)Object;
+            var friendDict = (Dictionary<string, object>)item;
 			var friend = new TwitterUser {
                 Name = (string)friendDict["name"],
                 TwitterHandle = (string)friendDict["screen_name"],
@@ -627,7 +621,7 @@ public class TwitterClient : MonoBehaviourGUI
 
 	public bool SetLevelName(string newName)
 	{
-		string t = InputFieldLevelName;
+		string previousName = InputFieldLevelName;
 		InputFieldLevelName = newName;
 		
 		// '#' and '@' become spaces because ProcessTweetsOrMentions cuts the level name at the
@@ -641,7 +635,7 @@ public class TwitterClient : MonoBehaviourGUI
 			return true;
 		else
 		{
-			InputFieldLevelName = t;
+			InputFieldLevelName = previousName;
 			return false;
 		}
 	}
@@ -656,7 +650,7 @@ public class TwitterClient : MonoBehaviourGUI
 			// The name limit is the room left once everything but the name is counted, capped at
 			// 20. For example, a 60-character tweet with a 10-character name leaves 140 - 50 = 90,
 			// so the cap of 20 applies.
-			scene.TweetBox.SetLevelNameCharLimit(Mathf.Min(20, (140 + InputFieldLevelName.Length) - AssembleTweet().Length));
+			scene.TweetBox.SetLevelNameCharLimit(Mathf.Min(TweetBox.DefaultLevelNameCharLimit, (140 + InputFieldLevelName.Length) - AssembleTweet().Length));
 			return true;
 		}
 
@@ -669,7 +663,7 @@ public class TwitterClient : MonoBehaviourGUI
 		{
 			selectedFriends.Remove(friend);
 			tagString = ConcatList(selectedFriends);
-			scene.TweetBox.SetLevelNameCharLimit(Mathf.Min(20, (140 + InputFieldLevelName.Length) - AssembleTweet().Length));
+			scene.TweetBox.SetLevelNameCharLimit(Mathf.Min(TweetBox.DefaultLevelNameCharLimit, (140 + InputFieldLevelName.Length) - AssembleTweet().Length));
 		}
 	}
 
@@ -706,7 +700,7 @@ public class TwitterClient : MonoBehaviourGUI
 
 		// Shown without a duration. TweetDone and TweetFailed each show a timed message
 		// afterwards.
-		scene.Popup.Show("Tweeting level...");
+		scene.Popup.Show(Config.MessageTweeting);
 	}
 
 	private void TweetLevelHandler(object o, string error)
@@ -719,22 +713,21 @@ public class TwitterClient : MonoBehaviourGUI
 
 	private void TweetDone(object o)
 	{
-		scene.Popup.Show("Level tweeted successfully", 2f);
+		scene.Popup.Show(Config.MessageTweetDone, 2f);
 
 		scene.TweetBox.Reset();
 	}
 
 	private void TweetFailed(string s)
 	{
-		scene.Popup.Show("Level tweeting failed", 2f);
+		scene.Popup.Show(Config.MessageTweetFailed, 2f);
 	}
 
 	public string AssembleTweet()
 	{
 		// The length is name + tags + link + 13: ten for "#socioball" and three separating spaces.
 		// With no friends tagged, tagString adds nothing, which leaves two spaces before the link.
-		var tweet = string.Format("{0} #{1} {2} {3}", InputFieldLevelName, HashTag, tagString, Link);
-		return tweet;
+		return string.Format("{0} #{1} {2} {3}", InputFieldLevelName, HashTag, tagString, Link);
 	}
 
 	private void DummyTweets()
@@ -748,7 +741,6 @@ public class TwitterClient : MonoBehaviourGUI
 		
 		Tweets.Clear();
 
-		var TwitterTweets = Tweets;
 		var tweetsList = new List<Tweet>();
 		tweetsList.Add(new Tweet {  Id = "1", User = new TwitterUser { Name = "@Dummy1" }, Text = "push my buttons #" + HashTag + " a14!a19Ja29Ia9{a25" });
 		tweetsList.Add(new Tweet {  Id = "2", User = new TwitterUser { Name = "@Dummy2" }, Text = "around the world #" + HashTag + " Ka8Da80!a2zG]a3K" });
@@ -761,7 +753,7 @@ public class TwitterClient : MonoBehaviourGUI
 		tweetsList.Add(new Tweet {  Id = "9", User = new TwitterUser { Name = "@Dummy9" }, Text = "yeah, twitter dummy #" + HashTag + " a14CDa8EaKa28Ba9ha4K[a2g!ga8ga14" });
 		tweetsList.Add(new Tweet { Id = "10",  User = new TwitterUser { Name = "@Dummy10" }, Text = "twitter, dummy #" + HashTag + " a34!Da8A2a8Cfa18{a25" });
 
-		TwitterTweets.AddRange(tweetsList);
+		Tweets.AddRange(tweetsList);
 
 		ProcessTweetsOrMentions(Tweets);
 	}
